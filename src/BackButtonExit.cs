@@ -1,0 +1,30 @@
+/*
+ * On the Escape key, saves the game and shows an exit confirmation dialog. When askFirst is false,
+ * it instead closes the dialog it is holding.
+ */
+using UnityEngine;
+
+public class BackButtonExit : MonoBehaviour {
+
+    public GameObject dialog;
+    public bool askFirst = true;
+
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            if(askFirst)
+            {
+                ModuleGameDataManager.saveGameData();
+                // The returned dialog is kept so a later press can destroy it.
+                dialog = Utils.showConfirmationDialog(CoreConstants.ConfirmExitGameDialogPrefab);
+            }
+            else if(dialog != null)
+            {
+                GameObject.Destroy(dialog);
+                dialog = null;
+            }
+        }
+    }
+
+}

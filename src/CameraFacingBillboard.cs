@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CameraFacingBillboard : MonoBehaviour
+{
+    void LateUpdate()
+    {
+        transform.LookAt(Camera.main.transform, transform.up);
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * Opens the settings dialog prefab from the game config prefabs path through
+ * Utils.showConfirmationDialog.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SettingsDisplay: MonoBehaviour
+{
+	public void showSettingsDialog()
+	{
+		string promptPath = CoreConstants.GAME_CONFIG_PREFABS_PATH + "SettingsDialogPrefab";
+		GameObject gameObject = Utils.showConfirmationDialog (promptPath, false);
+	}
+}

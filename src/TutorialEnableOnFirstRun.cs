@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TutorialEnableOnFirstRun : MonoBehaviour {
+	void Start () {
+		if (Utils.shouldForceShowHelp())
+		{
+			Toggle toggle = GetComponent<Toggle>();
+			if (toggle != null)
+			{
+				toggle.isOn = true;
+			}
+		}
+	}
+}
