@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using PlayFab.ClientModels;
-using PlayFab;
-using MiniJSON;
 
 public class PopulateSkinsShop : AbstractShopItem
 {

@@ -23,6 +23,16 @@ public class SerializableVector3
         z = vec3.z;
     }
 
+    public float magnitude
+    {
+        get { return ((Vector3)this).magnitude; }
+    }
+
+    public static Vector3 operator /(SerializableVector3 vec3, float divisor)
+    {
+        return (Vector3)vec3 / divisor;
+    }
+
     public static implicit operator SerializableVector3(Vector3 vec3)
     {
         return new SerializableVector3(vec3);

@@ -9,7 +9,6 @@
  */
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GameCenter;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
 using System.Collections;

@@ -1,0 +1,106 @@
+// Test helper: resets the stand-in and the game's statics, gives each test an Android-like
+// persistentDataPath, begins behind Loader's genuine check and steps frames.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[CollectionDefinition("Game", DisableParallelization = true)]
+public class GameCollection { }
+
+[Collection("Game")]
+public abstract class GameTest : IDisposable
+{
+    protected const float Frame = 1f / 30f;
+    readonly string root = Path.Combine(Path.GetTempPath(), "gravity-tests", Guid.NewGuid().ToString("N"));
+    protected readonly string DataPath;
+
+    protected GameTest()
+    {
+        StandIn.Reset();
+        ResetGameStatics();
+        DataPath = Path.Combine(root, "storage", "emulated", "0", "Android", "data", "com.example.spacesim", "files");
+        StandIn.PersistentDataPath = DataPath;
+    }
+
+    public void Dispose()
+    {
+        StandIn.Reset();
+        try { Directory.Delete(root, true); } catch (IOException) { }
+    }
+
+    // Every static field of the game's own types goes back to the value its initializer gave it:
+    // the first test takes a deep copy of them all, each test starts from a fresh copy of that.
+    static List<(FieldInfo, object)> initialStatics;
+
+    static void ResetGameStatics()
+    {
+        if (initialStatics == null)
+        {
+            var types = typeof(Loader).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition).ToList();
+            types.ForEach(t => RuntimeHelpers.RunClassConstructor(t.TypeHandle));
+            initialStatics = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                .Select(f => (f, DeepCopy(f.GetValue(null), new Dictionary<object, object>(ReferenceEqualityComparer.Instance)))).ToList();
+        }
+        foreach (var (field, value) in initialStatics)
+            field.SetValue(null, DeepCopy(value, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
+    }
+
+    static object DeepCopy(object value, Dictionary<object, object> copies)
+    {
+        if (value == null || value is string || value is Type || value is Delegate || value is UnityEngine.Object
+            || value.GetType().IsPrimitive || value.GetType().IsEnum) return value;
+        if (copies.TryGetValue(value, out object done)) return done;
+        if (value is Array array)
+        {
+            Array arrayCopy = (Array)array.Clone();
+            copies[value] = arrayCopy;
+            for (int i = 0; i < array.Length; i++) arrayCopy.SetValue(DeepCopy(array.GetValue(i), copies), i);
+            return arrayCopy;
+        }
+        object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+        copies[value] = copy;
+        for (Type t = value.GetType(); t != null; t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                f.SetValue(copy, DeepCopy(f.GetValue(value), copies));
+        return copy;
+    }
+
+    protected static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+    // The splash scene: its Loader runs its genuine check on the first frame; the test then sets
+    // the result it may not get, and the real Loader goes on with its modules.
+    protected static Loader StartBehindGenuineCheck()
+    {
+        Loader loader = new GameObject("Loader").AddComponent<Loader>();
+        StandIn.Step(Frame);
+        typeof(Loader).GetField("genuineApp", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, true);
+        return loader;
+    }
+
+    protected static void StartGameToMain()
+    {
+        StartBehindGenuineCheck();
+        RunUntil(() => Scene == CoreConstants.SCENE_MAIN_MENU, 10f);
+    }
+
+    protected static void RunUntil(Func<bool> condition, float maxSeconds)
+    {
+        for (float t = 0f; t < maxSeconds && !condition(); t += Frame) StandIn.Step(Frame);
+        Assert.True(condition(), "condition not met within " + maxSeconds + " s");
+    }
+
+    protected static GameObject NewCanvas()
+    {
+        GameObject canvas = new GameObject("Canvas");
+        canvas.AddComponent<RectTransform>();
+        canvas.AddComponent<Canvas>();
+        return canvas;
+    }
+}
