@@ -38,7 +38,7 @@ public abstract class GameTest : IDisposable
     // the first test takes a deep copy of them all, each test starts from a fresh copy of that.
     static List<(FieldInfo, object)> initialStatics;
 
-    static void ResetGameStatics()
+    protected static void ResetGameStatics()
     {
         if (initialStatics == null)
         {
