@@ -144,25 +144,25 @@ public class ModuleItemsCatalog : ModuleInterface
 
     public static void addCatalogItem(CatalogItem item)
     {
-        if(item.ItemId == null)
+        if(string.IsNullOrEmpty(item.ItemId))
         {
             Utils.debugLog("MODULE ITEMS CATALOG: attempt to add item without id, skipping item");
             return;
         }
 
-        if(item.ItemClass == null)
+        if(string.IsNullOrEmpty(item.ItemClass))
         {
             Utils.debugLog("MODULE ITEMS CATALOG: attempt to add item without item class, skipping item: " + item.ItemId);
             return;
         }
 
-        if(item.DisplayName == null)
+        if(string.IsNullOrEmpty(item.DisplayName))
         {
             Utils.debugLog("MODULE ITEMS CATALOG: attempt to add item without display name, skipping item: " + item.ItemId);
             return;
         }
 
-        if(item.CatalogId == null)
+        if(string.IsNullOrEmpty(item.CatalogId))
         {
             Utils.debugLog("MODULE ITEMS CATALOG: attempt to add item without catalog id, skipping item: " + item.ItemId);
             return;
