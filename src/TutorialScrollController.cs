@@ -214,9 +214,10 @@ public class TutorialScrollController : MonoBehaviour, IBeginDragHandler, IEndDr
 			currPosition = scrollRect.content.anchoredPosition.y;
 		}
 
-		// Example with three screens, width 300 and gap 5: a position of 305 gives (610 - 305) /
-		// 305 = 1, 0 gives 2 and -305 gives 3; results outside 1 to N are clamped below.
-		int currentScreen = Mathf.RoundToInt((2f * (containerSize + gapBetweenImages) - currPosition) / (containerSize + gapBetweenImages));
+		// Inverts getPagePosition, centred on page (N + 1) / 2: with three screens, width 300 and gap 5,
+		// a position of 305 gives (610 - 305) / 305 = 1, 0 gives 2 and -305 gives 3; with eight, -152.5
+		// gives 5. Results outside 1 to N are clamped below.
+		int currentScreen = Mathf.RoundToInt(((GameConfigConstants.TutorialScreensNumber + 1) / 2f * (containerSize + gapBetweenImages) - currPosition) / (containerSize + gapBetweenImages));
 
 		if (currentScreen < 1)
 		{
