@@ -13,13 +13,14 @@ public class BackButtonExit : MonoBehaviour {
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if(askFirst)
+            if(askFirst && dialog == null)
             {
                 ModuleGameDataManager.saveGameData();
-                // The returned dialog is kept so a later press can destroy it.
+                // The returned dialog is kept so no second one opens while it is shown; its own
+                // handler (askFirst off) closes it.
                 dialog = Utils.showConfirmationDialog(CoreConstants.ConfirmExitGameDialogPrefab);
             }
-            else if(dialog != null)
+            else if(!askFirst && dialog != null)
             {
                 GameObject.Destroy(dialog);
                 dialog = null;
