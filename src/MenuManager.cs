@@ -64,8 +64,8 @@ public class MenuManager
                 SinglePlanetOptionsInit init 
                     = SinglePlanetOptionsDialog.GetComponent<SinglePlanetOptionsInit>();
                 if (init != null) {
-                    init.initOptionsForPlanet(planet);
                     SinglePlanetOptionsDialog.gameObject.SetActive(true);
+                    init.initOptionsForPlanet(planet);
                 }
             }
         }

@@ -45,6 +45,7 @@ public class SinglePlanetOptionsInit : MonoBehaviour
         {
             sizeSlider.minValue = 0;
             sizeSlider.maxValue = GameConfigConstants.USER_DATA_PLANET_TRAILS_MAX_LENGTH + 1;
+            sizeSlider.onValueChanged.RemoveAllListeners();
             sizeSlider.value = planet.Data.TrailTime;
             sizeSlider.onValueChanged.AddListener(delegate (float value) {
                 planet.Data.TrailTime = value;

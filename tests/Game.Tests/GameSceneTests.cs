@@ -158,6 +158,8 @@ public class GameSceneTests : GameTest
         Assert.Empty(StandIn.Errors);
     }
 
+    static bool Near(Vector3 a, Vector3 b, float within) { return (a - b).magnitude < within; }
+
     static bool Completed(string id) { return ModuleGameDataManager.getAchievements().Single(a => a.Id == id).IsCompleted; }
 
     [Fact]
@@ -313,5 +315,141 @@ public class GameSceneTests : GameTest
         Assert.Equal(3, PlanetsModel.planets.Count);
         Assert.True(Completed("R29"));
         Assert.Empty(StandIn.Errors);
+    }
+
+    // Two fingers from a and b, each moving by its step a frame for the given frames, then lifted.
+    static void TwoFingers(Vector2 a, Vector2 b, Vector2 stepA, Vector2 stepB, int frames)
+    {
+        StandIn.SetTouches(At(a, TouchPhase.Began), At(b, TouchPhase.Began, default, 1)); StandIn.Step(Frame);
+        for (int i = 1; i <= frames; i++)
+        {
+            StandIn.SetTouches(At(a + stepA * i, TouchPhase.Moved, stepA), At(b + stepB * i, TouchPhase.Moved, stepB, 1));
+            StandIn.Step(Frame);
+        }
+        StandIn.SetTouches();
+    }
+
+    [Fact]
+    public void OneFingerRotatesAroundTheCentrePinchZoomsToTheMinimumTwoFingersPanEachEasingOut()
+    {
+        StartGameToMain();
+        StartGameScene();
+        Transform t = cam.transform;
+        Vector3 centre = CameraTouchManager.cameraPoint;
+        float distance = (t.position - centre).magnitude;
+        Vector3 forward = t.forward;
+
+        StandIn.SetTouches(At(new Vector2(640, 360), TouchPhase.Began)); StandIn.Step(Frame);
+        StandIn.SetTouches(At(new Vector2(660, 360), TouchPhase.Moved, new Vector2(20, 0))); StandIn.Step(Frame);
+        StandIn.SetTouches();
+        Assert.True(Vector3.Angle(forward, t.forward) > 1f, "rotated");
+        Assert.Equal(distance, (t.position - centre).magnitude, 1);
+        Vector3 released = t.position;
+        StandIn.Step(Frame);
+        Assert.NotEqual(released, t.position);
+        StandIn.Run(5f);
+        released = t.position;
+        StandIn.Step(Frame);
+        Assert.Equal(released, t.position);
+        Assert.Equal(distance, (t.position - centre).magnitude, 1);
+
+        TwoFingers(new Vector2(540, 360), new Vector2(740, 360), new Vector2(-10, 0), new Vector2(10, 0), 3);
+        float zoomed = (t.position - centre).magnitude;
+        Assert.True(zoomed < distance - 300f, "zoomed in");
+        StandIn.Step(Frame);
+        Assert.True((t.position - centre).magnitude < zoomed, "eases out");
+        TwoFingers(new Vector2(540, 360), new Vector2(740, 360), new Vector2(-10, 0), new Vector2(10, 0), 60);
+        StandIn.Run(3f);
+        Assert.InRange((t.position - centre).magnitude, 500f, 700f);
+
+        Vector3 before = t.position;
+        TwoFingers(new Vector2(540, 360), new Vector2(740, 360), new Vector2(0, 10), new Vector2(0, 10), 3);
+        Vector3 moved = t.position - before;
+        Assert.True(Vector3.Dot(moved.normalized, -t.up) > 0.99f, "pans against the fingers");
+        Assert.True((moved - (CameraTouchManager.cameraPoint - centre)).magnitude < 0.1f, "the centre moves along");
+        StandIn.Step(Frame);
+        Assert.True((t.position - before).magnitude > moved.magnitude, "eases out");
+    }
+
+    [Fact]
+    public void TheCameraSwitchesTo2DAndBackCentresOnTheLargestMassAndPlanetShiftsStop()
+    {
+        StartGameToMain();
+        StartGameScene();
+        Transform t = cam.transform;
+        Vector3 centre = CameraTouchManager.cameraPoint, start = t.position;
+        float distance = (start - centre).magnitude;
+
+        Assert.True(elements.Camera2DToggle.isOn);
+        touch.switchBetween2DAnd3D(elements.Camera2DToggle);
+        RunUntil(() => Near(t.position, centre + Vector3.up * distance, 0.01f), 10f);
+        Assert.True(Vector3.Angle(t.forward, Vector3.down) < 0.1f, "looks down on the centre");
+        elements.Camera3DToggle.isOn = true;
+        elements.Camera2DToggle.isOn = false;
+        touch.switchBetween2DAnd3D(elements.Camera2DToggle);
+        RunUntil(() => Near(t.position, start, 0.01f), 10f);
+        Assert.Equal("false", ModuleGameDataManager.getUserDataValue(GameConfigConstants.USER_DATA_PLANETS_ADD_IN_2D_ID));
+
+        touch.stopPlanetShiftsAndCenterToLargestMass();
+        Vector3 sun = Location(PlanetsModel.getLargestPlanet());
+        Assert.Equal(sun, CameraTouchManager.cameraPoint);
+        Assert.True(PlanetsModel.planets.Aggregate(Vector3.zero, (sum, p) => sum + (Vector3)p.Data.Speed * p.Data.Mass).magnitude < 1f, "no shift");
+        RunUntil(() => Near(t.position, start + sun - centre, 0.01f), 10f);
+        Assert.True(Vector3.Angle(t.forward, sun - t.position) < 0.1f, "looks at the largest mass");
+    }
+
+    void OpenOptions(Planet planet)
+    {
+        optionsToggle.isOn = true;
+        menu.enterSinglePlanetOptionsSelectionMode(true);
+        Tap(Location(planet));
+        Assert.False(optionsToggle.isOn);
+        Assert.True(optionsDialog.activeSelf);
+    }
+
+    const string Dialog = "/Canvas/Menu/SinglePlanetOptionsDialog/";
+
+    [Fact]
+    public void TheTouchedPlanetsOptionsSetItsTrailAndSkinAndTheCameraFollowsIt()
+    {
+        StartGameToMain();
+        StartGameScene();
+        menu.optionsMenuSelectionChanged(true);
+        Planet a = PlanetsModel.planets[2], b = PlanetsModel.planets[3];
+        OpenOptions(a);
+        Assert.Equal("select planet for extra options", toast.text);
+        Utils.findSlider(Dialog + "TrailSizeSlider").value = 5f;
+        Assert.Equal(5f, a.Data.TrailTime);
+        Assert.Equal(5f, a.GetComponent<TrailRenderer>().time);
+
+        Utils.findButton(Dialog + "ChangePlanetTypeButton").onClick.Invoke();
+        StandIn.Step(Frame);
+        Utils.findButton(Dialog + "PlanetTypesScrollFrame/VisibleRect/Scrollable/PLANET_3").onClick.Invoke();
+        StandIn.Step(Frame);
+        Assert.Equal("PLANET_3", a.Data.MaterialId);
+        Assert.Equal("PLANET_3", a.transform.GetChild(0).GetComponent<MeshRenderer>().sharedMaterials[1].name);
+        Assert.Equal("PLANET_3", Utils.findImage(Dialog + "ChangePlanetTypeImage").sprite.name);
+        Assert.Null(GameObject.Find(Dialog + "PlanetTypesScrollFrame"));
+
+        OpenOptions(b);
+        Assert.Equal(5f, a.Data.TrailTime);
+        Utils.findButton(Dialog + "FollowPlanetButton").onClick.Invoke();
+        Assert.False(optionsDialog.activeSelf);
+        StandIn.Step(Frame);
+        float distance = (cam.transform.position - Location(b)).magnitude;
+        StandIn.Run(1f);
+        Assert.InRange((cam.transform.position - Location(b)).magnitude, 0.9f * distance, 1.1f * distance);
+        Assert.Equal(Location(b), CameraTouchManager.cameraPoint);
+        Assert.True(Vector3.Angle(cam.transform.forward, Location(b) - cam.transform.position) < 0.1f, "looks at the followed planet");
+
+        OpenOptions(a);
+        Assert.Equal(5f, Utils.findSlider(Dialog + "TrailSizeSlider").value);
+        Utils.findButton(Dialog + "ChangePlanetTypeButton").onClick.Invoke();
+        StandIn.Step(Frame);
+        Assert.NotNull(GameObject.Find(Dialog + "PlanetTypesScrollFrame/VisibleRect/Scrollable/texture_premium_1/LockImage"));
+        Assert.Null(GameObject.Find(Dialog + "PlanetTypesScrollFrame/VisibleRect/Scrollable/PLANET_1/LockImage"));
+        Utils.findButton(Dialog + "PlanetTypesScrollFrame/VisibleRect/Scrollable/texture_premium_1").onClick.Invoke();
+        RunUntil(() => Scene == CoreConstants.SCENE_SHOP, 1f);
+        Assert.Equal(CoreConstants.SCENE_SHOP_SKINS_TAB, Navigation.LOADED_SCENE_DATA);
     }
 }
