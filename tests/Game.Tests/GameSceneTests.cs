@@ -110,7 +110,7 @@ public class GameSceneTests : GameTest
     {
         StandIn.SceneLoading = scene => { if (scene == CoreConstants.SCENE_GAME) BuildGameScene(); };
         Navigation.navigateToGame();
-        RunUntil(() => Scene == CoreConstants.SCENE_GAME && PlanetsModel.planets.Count > 0, 1f);
+        RunUntil(() => Scene == CoreConstants.SCENE_GAME && PlanetsModel.gameObjectStatic == cam, 1f);
     }
 
     static Touch At(Vector2 position, TouchPhase phase, Vector2 delta = default, int finger = 0)
@@ -161,6 +161,25 @@ public class GameSceneTests : GameTest
     static bool Near(Vector3 a, Vector3 b, float within) { return (a - b).magnitude < within; }
 
     static bool Completed(string id) { return ModuleGameDataManager.getAchievements().Single(a => a.Id == id).IsCompleted; }
+
+    static Vector3 Momentum() { return PlanetsModel.planets.Aggregate(Vector3.zero, (sum, p) => sum + (Vector3)p.Data.Speed * p.Data.Mass); }
+
+    [Fact]
+    public void TheRealisticEnginePullsEachBodyByTheInverseSquareAndKeepsTheMomentum()
+    {
+        StartGameToMain();
+        ModuleGameDataManager.setUserDataValue(GameConfigConstants.USER_DATA_USE_REALISTIC_ENGINE_ID, "true");
+        StartGameScene();
+        Planet sun = PlanetsModel.planets[0], asteroid = PlanetsModel.planets[3];
+        Vector3 momentum = Momentum(), speed = asteroid.Data.Speed, towards = Location(sun) - Location(asteroid);
+
+        StandIn.Run(2 * Frame);
+
+        Vector3 pull = (Vector3)asteroid.Data.Speed - speed;
+        Assert.True(Vector3.Angle(pull, towards) < 10f, "pulled towards the largest mass");
+        Assert.InRange(pull.magnitude / (200f * sun.Data.Mass / towards.sqrMagnitude), 0.9f, 1.1f);
+        Assert.True((Momentum() - momentum).magnitude < 1e-3f * momentum.magnitude + 1f, "momentum kept");
+    }
 
     [Fact]
     public void ADragInTheAddMenuAddsAPlanetOfTheSelectedMassWithItsSpeedAndOrbit()
@@ -393,7 +412,7 @@ public class GameSceneTests : GameTest
         touch.stopPlanetShiftsAndCenterToLargestMass();
         Vector3 sun = Location(PlanetsModel.getLargestPlanet());
         Assert.Equal(sun, CameraTouchManager.cameraPoint);
-        Assert.True(PlanetsModel.planets.Aggregate(Vector3.zero, (sum, p) => sum + (Vector3)p.Data.Speed * p.Data.Mass).magnitude < 1f, "no shift");
+        Assert.True(Momentum().magnitude < 1f, "no shift");
         RunUntil(() => Near(t.position, start + sun - centre, 0.01f), 10f);
         Assert.True(Vector3.Angle(t.forward, sun - t.position) < 0.1f, "looks at the largest mass");
     }
@@ -451,5 +470,121 @@ public class GameSceneTests : GameTest
         Utils.findButton(Dialog + "PlanetTypesScrollFrame/VisibleRect/Scrollable/texture_premium_1").onClick.Invoke();
         RunUntil(() => Scene == CoreConstants.SCENE_SHOP, 1f);
         Assert.Equal(CoreConstants.SCENE_SHOP_SKINS_TAB, Navigation.LOADED_SCENE_DATA);
+    }
+
+    string Shown(System.Action change)
+    {
+        change();
+        StandIn.Step(Frame);
+        return toast.text;
+    }
+
+    [Fact]
+    public void TheGameMenusSetTheActiveMenuAndStoreAndApplyEachSettingWithItsToast()
+    {
+        StartGameToMain();
+        StartGameScene();
+        menu.rotateMenuSelectionChanged(true);
+        Assert.True(MenuManager.isRotateMenuActive());
+        menu.rotateMenuSelectionChanged(false);
+        Assert.True(MenuManager.isNoMenuActive());
+
+        Assert.Equal("pause", Shown(() => elements.PauseButtonToggle.isOn = true));
+        Assert.True(PlanetsModel.IsPaused);
+        Assert.Equal("True", ModuleGameDataManager.getUserDataValue(GameConfigConstants.USER_DATA_PAUSE_ID));
+        Assert.Equal("resume", Shown(() => elements.PauseButtonToggle.isOn = false));
+        Assert.True(toast.GetComponent<CanvasGroup>().alpha > 0f);
+
+        Assert.Equal("hide planet traces", Shown(() => elements.TrailsOnOffToggle.isOn = false));
+        Assert.All(PlanetsModel.planets, p => Assert.Equal(0f, p.GetComponent<TrailRenderer>().time));
+        Assert.Equal("show planet traces", Shown(() => elements.TrailsOnOffToggle.isOn = true));
+        Assert.All(PlanetsModel.planets, p => Assert.True(p.GetComponent<TrailRenderer>().time > 0f));
+
+        Assert.Equal("animation speed updated", Shown(() => elements.AnimationSpeedSlider.value = 0f));
+        Assert.Equal("0", ModuleGameDataManager.getUserDataValue(GameConfigConstants.USER_DATA_ANIMATION_SPEED_ID));
+        Vector3[] before = PlanetsModel.planets.Select(Location).ToArray();
+        StandIn.Run(0.5f);
+        Assert.Equal(before, PlanetsModel.planets.Select(Location).ToArray());
+
+        elements.AddOrbitClosestToggle.isOn = true;
+        Assert.True(UserDataUtils.isOrbitClosestPlanetEnabled());
+
+        CanvasGroup panel = Ui<CanvasGroup>(GameObject.Find("Canvas").transform, "Panel");
+        panel.alpha = 0f;
+        panel.interactable = false;
+        panel.gameObject.SetActive(false);
+        Toggle show = Ui<Toggle>(GameObject.Find("Canvas").transform, "ShowPanel");
+        show.gameObject.AddComponent<ShowHideMenu>().performToggleShowHide(panel);
+        RunUntil(() => panel.interactable && panel.alpha >= 1f, 1f);
+        Assert.True(panel.gameObject.activeSelf);
+        show.isOn = false;
+        show.GetComponent<ShowHideMenu>().performToggleShowHide(panel);
+        RunUntil(() => !panel.gameObject.activeSelf, 1f);
+    }
+
+    [Fact]
+    public void TheMenuFadesOutAndInOnTouchAndEscapeSavesTheSystemForTheNextVisit()
+    {
+        StartGameToMain();
+        StartGameScene();
+        CanvasGroup group = GameObject.Find("/Canvas/Menu").GetComponent<CanvasGroup>();
+        StandIn.Run(7f);
+        Assert.Equal(1f, group.alpha);
+        RunUntil(() => group.alpha <= 0f && !group.interactable, 3f);
+        StandIn.SetTouches(At(new Vector2(640, 100), TouchPhase.Began)); StandIn.Step(Frame);
+        StandIn.SetTouches();
+        RunUntil(() => group.alpha >= 1f && group.interactable, 3f);
+
+        menu.addMenuSelectionChanged(true);
+        Drag(new Vector2(300, 600), new Vector2(310, 600));
+        StandIn.HoldKey(KeyCode.Escape, true);
+        RunUntil(() => Scene == CoreConstants.SCENE_MAIN_MENU, 1f);
+        StandIn.HoldKey(KeyCode.Escape, false);
+        SaveGameData saved = (SaveGameData)ModuleGameDataManager.getGameSpecificData();
+        Assert.Equal(6, saved.PlanetsData.Count);
+        Assert.Equal(1, PlanetsModel.getNumberOfUsedCustomPlanetsInSystem(saved));
+
+        StartGameScene();
+        Assert.Equal(6, PlanetsModel.planets.Count);
+        Assert.Equal("1/5", usedText.text);
+        Vector3 mean = PlanetsModel.planets.Aggregate(Vector3.zero, (sum, p) => sum + Location(p)) / 6;
+        Assert.True(mean.magnitude < 100f, "centred");
+    }
+
+    [Fact]
+    public void BillboardsFaceTheCameraTheBackgroundFillsTheViewImagesFadeInAndTextsTakeTheirColours()
+    {
+        new GameObject("Camera", typeof(Camera)) { tag = "MainCamera" }.transform.position = new Vector3(0, 0, -10);
+        Transform billboard = new GameObject("Billboard", typeof(CameraFacingBillboard)).transform;
+        billboard.position = new Vector3(5, 0, 10);
+        GameObject background = new GameObject("Background");
+        background.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(200, 100), new Rect(0, 0, 200, 100), Vector2.zero);
+        background.AddComponent<BackgroundScaler>();
+        Animator loading = new GameObject("LoadingText", typeof(Animator)).GetComponent<Animator>();
+        Image[] images = { Ui<Image>(NewCanvas().transform, "A"), Ui<Image>(GameObject.Find("Canvas").transform, "B") };
+        foreach (Image image in images)
+        {
+            image.color = new Color(1, 1, 1, 0);
+            image.gameObject.AddComponent<AppearScript>().loadingTextAnimator = loading;
+        }
+        GameConfigConstants.DefaultTextColor = Color.red;
+        GameConfigConstants.DefaultTextColorDialogs = Color.green;
+        Text text = new GameObject("Text", typeof(Text), typeof(TextManager)).GetComponent<Text>();
+        Text dialog = new GameObject("Dialog", typeof(Text), typeof(TextManagerDialogs)).GetComponent<Text>();
+        Text button = new GameObject("Button", typeof(Text), typeof(TextManagerDialogsButtons)).GetComponent<Text>();
+
+        StandIn.Step(Frame);
+        Assert.True(Vector3.Angle(billboard.forward, new Vector3(0, 0, -10) - billboard.position) < 0.01f, "faces the camera");
+        float height = 2 * 10 * Mathf.Tan(30 * Mathf.Deg2Rad);
+        Assert.Equal(height * 1280 / 720, background.GetComponent<SpriteRenderer>().bounds.size.x, 3);
+        Assert.Equal(height, background.GetComponent<SpriteRenderer>().bounds.size.y, 3);
+        Assert.Equal(Color.red, text.color);
+        Assert.Equal(Color.green, dialog.color);
+        Assert.Equal(new Color(0f, 15f / 255f, 100f / 255f, 1f), button.color);
+
+        Assert.Empty(loading.triggers);
+        StandIn.Run(4f);
+        Assert.All(images, image => Assert.Equal(1f, image.color.a));
+        Assert.Equal(new[] { "isLoading" }, loading.triggers);
     }
 }
