@@ -7,10 +7,9 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android = 11 }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class Application
@@ -23,7 +22,6 @@ namespace UnityEngine
         // The genuine check is available on this device and the build is not genuine.
         public static bool genuineCheckAvailable { get { return true; } }
         public static bool genuine { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static void OpenURL(string url) { StandIn.OpenedUrls.Add(url); }
         public static void Quit() { StandIn.QuitRequested = true; }
     }
@@ -47,15 +45,8 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float timeScale = 1f;
-        public static int frameCount { get; private set; }
-        internal static void Advance(float dt)
-        {
-            unscaledDeltaTime = dt; unscaledTime += dt;
-            deltaTime = dt * timeScale; time += deltaTime; frameCount++;
-        }
-        internal static void Reset() { deltaTime = time = unscaledTime = unscaledDeltaTime = 0f; timeScale = 1f; frameCount = 0; }
+        internal static void Advance(float dt) { deltaTime = dt; time += dt; unscaledTime += dt; }
+        internal static void Reset() { deltaTime = time = unscaledTime = 0f; }
     }
 
     public struct Touch
@@ -82,7 +73,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); StandIn.Errors.Add(message?.ToString()); }
         public static void LogException(Exception exception) { LogError(exception); }
     }

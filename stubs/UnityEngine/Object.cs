@@ -9,7 +9,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
@@ -47,8 +46,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
         public static void Destroy(Object obj) { if (!IsNull(obj)) Runtime.destroyQueue.Add(obj); }
-        public static void Destroy(Object obj, float delay) { if (!IsNull(obj)) Runtime.delayedDestroys.Add((Time.time + delay, obj)); }
-        public static void DestroyImmediate(Object obj) { Runtime.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -156,8 +153,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName, object value) { Runtime.SendMessage(this, methodName, value); }
-
         public static GameObject Find(string name)
         {
             bool rooted = name.StartsWith("/");
@@ -171,8 +166,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Runtime.AllSceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
@@ -191,10 +184,7 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -219,11 +209,7 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.finished = true; }
-        public void StopCoroutine(IEnumerator routine) { Runtime.coroutines.Where(c => c.routine == routine).ToList().ForEach(c => c.finished = true); }
-        public void StopAllCoroutines() { Runtime.coroutines.Where(c => c.owner == this).ToList().ForEach(c => c.finished = true); }
         public void Invoke(string methodName, float time) { Runtime.invokes.Add((Time.time + time, this, methodName)); }
-        public void CancelInvoke() { Runtime.invokes.RemoveAll(i => i.Item2 == this); }
         public static void print(object message) { Debug.Log(message); }
     }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public bool orthographic;
         public static Camera main
         {
             get
@@ -74,8 +73,6 @@ namespace UnityEngine
         }
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
         public void Apply() { }
         // Reads the screen, which the stand-in keeps blank (black).
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
@@ -167,8 +164,7 @@ namespace UnityEngine
         public float time = 5f;
         public float startWidth = 1f;
         public float endWidth = 1f;
-        public int clearCount;
-        public void Clear() { clearCount++; }
+        public void Clear() { }
     }
     public class SpriteRenderer : Renderer
     {
@@ -183,12 +179,9 @@ namespace UnityEngine
         }
     }
 
-    public enum LightType { Spot, Directional, Point }
     public class Light : Behaviour
     {
-        public LightType type = LightType.Point;
         public float range = 10f;
-        public float intensity = 1f;
         public Color color = Color.white;
     }
 
@@ -204,7 +197,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
         public bool isPlaying { get; private set; }
         public readonly List<AudioClip> played = new List<AudioClip>();
         public void Play() { isPlaying = clip != null; if (clip != null) played.Add(clip); }

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static bool creatingAssets;
         internal static readonly List<Object> destroyQueue = new List<Object>();
-        internal static readonly List<(float, Object)> delayedDestroys = new List<(float, Object)>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(float, MonoBehaviour, string)> invokes = new List<(float, MonoBehaviour, string)>();
         internal static int frame;
@@ -138,11 +137,6 @@ namespace UnityEngine
                 invokes.Remove(invoke);
                 if (invoke.Item2) Call(invoke.Item2, invoke.Item3);
             }
-            foreach (var d in delayedDestroys.Where(d => d.Item1 <= Time.time).ToList())
-            {
-                delayedDestroys.Remove(d);
-                destroyQueue.Add(d.Item2);
-            }
             foreach (MonoBehaviour mb in LiveBehaviours())
                 if (mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
             ResumeCoroutines(true);
@@ -191,7 +185,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             foreach (GameObject root in roots.ToList()) DestroyNow(root);
-            roots.Clear(); destroyQueue.Clear(); delayedDestroys.Clear(); coroutines.Clear(); invokes.Clear();
+            roots.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
             pendingScene = null; frame = 0;
         }
     }

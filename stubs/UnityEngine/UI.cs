@@ -44,8 +44,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public sealed class Canvas : Behaviour { public RenderMode renderMode; }
+    public sealed class Canvas : Behaviour { }
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
@@ -64,15 +63,12 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
-    public class RawImage : Graphic { public Texture texture; }
-    public class Mask : MonoBehaviour { public bool showMaskGraphic = true; }
+    public class Mask : MonoBehaviour { }
 
     public class Selectable : MonoBehaviour
     {
@@ -105,7 +101,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue = 0f;
         public float maxValue = 1f;
-        public bool wholeNumbers;
         float current;
         public float value
         {
@@ -113,7 +108,6 @@ namespace UnityEngine.UI
             set
             {
                 float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
                 if (current != v) { current = v; onValueChanged.Invoke(v); }
             }
         }
@@ -121,17 +115,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string> { }
-        public class OnChangeEvent : UnityEvent<string> { }
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public int characterLimit;
-        string current = "";
-        public string text
-        {
-            get { return current; }
-            set { string v = value ?? ""; if (current != v) { current = v; onValueChanged.Invoke(v); } }
-        }
+        public string text = "";
     }
 
     public class ScrollRect : MonoBehaviour
@@ -141,7 +125,5 @@ namespace UnityEngine.UI
         public bool vertical = true;
         public Vector2 velocity;
         public Vector2 normalizedPosition;
-        public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition.x = value; } }
-        public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition.y = value; } }
     }
 }
