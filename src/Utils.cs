@@ -567,6 +567,7 @@ public class Utils : MonoBehaviour
 				// File.Move throws if the target exists, for example two shots in the same second;
 				// the exception is caught and logged below.
 				System.IO.File.Move(storageLocal, storageFile);
+				storageLocal = storageFile;
 
 				// save to device gallery
 				AndroidJavaObject activity = getAndroidActivity();
