@@ -6,9 +6,9 @@ using UnityEngine.UI;
 using Xunit;
 
 // What the game scene and the systems screen hold for the systems jobs (J20, J21, J23, J24).
-static class SystemsScene
+public abstract class SystemsTest : GameTest
 {
-    internal static GameObject Ui(string name, Transform parent, params Type[] components)
+    protected static GameObject Ui(string name, Transform parent, params Type[] components)
     {
         GameObject go = new GameObject(name, typeof(RectTransform));
         foreach (Type t in components) go.AddComponent(t);
@@ -16,16 +16,17 @@ static class SystemsScene
         return go;
     }
 
-    internal static Text Toast(Transform canvas) { return Ui("Toast", canvas, typeof(Text), typeof(CanvasGroup), typeof(ToastMessagesManager)).GetComponent<Text>(); }
+    protected static Text Toast(Transform canvas) { return Ui("Toast", canvas, typeof(Text), typeof(CanvasGroup), typeof(ToastMessagesManager)).GetComponent<Text>(); }
 
     // The game scene: planets model on the main camera, the save dialog and the menu behaviour.
-    internal static MenuManagerMB Game(GameObject canvas)
+    protected static MenuManagerMB Game(GameObject canvas)
     {
         GameObject materials = new GameObject("PlanetsMaterials");
         materials.SetActive(false);
         PlanetsMaterials pm = materials.AddComponent<PlanetsMaterials>();
-        pm.planetPrefabPlain = pm.planetPrefabAsteroid = pm.planetPrefabSun = pm.planetPrefabEarth = pm.planetPrefabPayedTexture
-            = new GameObject("PlanetUi", typeof(MeshRenderer));
+        GameObject planetUi = new GameObject("PlanetUi", typeof(MeshRenderer));
+        planetUi.GetComponent<MeshRenderer>().material = new Material((Shader)null);
+        pm.planetPrefabPlain = pm.planetPrefabAsteroid = pm.planetPrefabSun = pm.planetPrefabEarth = pm.planetPrefabPayedTexture = planetUi;
         materials.SetActive(true);
         GameObject camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
         camera.SetActive(false);
@@ -42,7 +43,7 @@ static class SystemsScene
 
     // The systems screen: the scrollable grid with the local (and online) list, its item prefab,
     // the "nothing here" text and the delete confirmation dialog.
-    internal static GameObject List(GameObject canvas)
+    protected static GameObject List(GameObject canvas)
     {
         Ui("NothingHereText", canvas.transform, typeof(Text));
         GameObject item = Ui("SystemItem", null);
@@ -65,10 +66,29 @@ static class SystemsScene
         return scrollable;
     }
 
-    internal static T Find<T>(string itemPath) { return GameObject.Find("/Canvas/Frame/VisibleRect/Scrollable/" + itemPath).GetComponent<T>(); }
+    protected static T Find<T>(string itemPath) { return GameObject.Find("/Canvas/Frame/VisibleRect/Scrollable/" + itemPath).GetComponent<T>(); }
+
+    // Saves the named systems in the game scene, then opens the local systems list on the device.
+    protected static PopulateUpgrades OpenLocalList(params string[] systems)
+    {
+        StartGameToMain();
+        Canvas canvas = NewCanvas().GetComponent<Canvas>();
+        MenuManagerMB menu = Game(canvas.gameObject);
+        StandIn.Step(Frame);
+        foreach (string name in systems)
+        {
+            menu.saveGameNameInputField.text = name;
+            menu.saveSystem(canvas);
+            StandIn.Run(0.1f);
+        }
+        StandIn.SceneLoading = scene => { if (scene == CoreConstants.SCENE_UPGRADES) List(NewCanvas()); };
+        Navigation.navigateToUpgrades();
+        StandIn.Run(0.1f);
+        return GameObject.Find("/Canvas/Frame/VisibleRect/Scrollable").GetComponent<PopulateUpgrades>();
+    }
 }
 
-public class SystemsTests : GameTest
+public class SystemsTests : SystemsTest
 {
     string Gallery { get { return Path.GetFullPath(Path.Combine(DataPath, "../../../../DCIM", GameConfigConstants.ScreenshotGalleryName)); } }
 
@@ -84,8 +104,8 @@ public class SystemsTests : GameTest
     {
         StartGameToMain();
         Canvas canvas = NewCanvas().GetComponent<Canvas>();
-        MenuManagerMB menu = SystemsScene.Game(canvas.gameObject);
-        Text toast = SystemsScene.Toast(canvas.transform);
+        MenuManagerMB menu = Game(canvas.gameObject);
+        Text toast = Toast(canvas.transform);
         StandIn.Step(Frame);
         int shares = ModuleGameDataManager.getPlayerStatisticIfAvailable(ModuleGameDataManager.PLAYER_STAT_SHARED_IN_SOCIAL_MEDIA);
 
@@ -107,12 +127,13 @@ public class SystemsTests : GameTest
     public void SavingASystemWritesItAndASmallScreenshotUnderAFilteredName()
     {
         StartGameToMain();
-        ModuleGameDataManager.setGameSpecificData(new SaveGameData(new System.Collections.Generic.List<PlanetData>(), Vector3.zero, Quaternion.identity, "Old"));
         Canvas canvas = NewCanvas().GetComponent<Canvas>();
-        MenuManagerMB menu = SystemsScene.Game(canvas.gameObject);
-        Text toast = SystemsScene.Toast(canvas.transform);
+        MenuManagerMB menu = Game(canvas.gameObject);
+        Text toast = Toast(canvas.transform);
         StandIn.Run(0.5f);
         PlanetsModel.IsPaused = true;
+        PlanetsModel.saveGameDataStatic();
+        ((SaveGameData)ModuleGameDataManager.getGameSpecificData()).SaveName = "Old";
         InputField input = menu.saveGameNameInputField;
 
         menu.displaySaveGameDialog(menu.saveGamePanel);
@@ -133,6 +154,7 @@ public class SystemsTests : GameTest
         Texture2D small = Png(Path.Combine(DataPath, "MySystem2.png"));
         Assert.Equal((Utils.SCREENSHOT_WIDTH, Utils.SCREENSHOT_HEIGHT), (small.width, small.height));
         SaveGameData loaded = PlanetsModel.loadGameDataFromFile("MySystem2");
+        Assert.Equal(5, loaded.PlanetsData.Count);
         Assert.Equal(PlanetsModel.planets.Select(p => (p.Data.Mass, p.Data.MaterialId, p.Data.IsManuallyAdded)),
             loaded.PlanetsData.Select(p => (p.Mass, p.MaterialId, p.IsManuallyAdded)));
         Vector3 centre = PlanetsModel.planets.Aggregate(Vector3.zero, (s, p) => s + (Vector3)p.Data.Location) / PlanetsModel.planets.Count;
@@ -141,25 +163,6 @@ public class SystemsTests : GameTest
         Assert.True(Utils.isAlmostSameVector3(Camera.main.transform.position - centre, loaded.CameraLocation, 0.01f));
         Assert.Equal(Camera.main.transform.rotation, (Quaternion)loaded.CameraRotation);
         Assert.Equal(UserDataUtils.getEquippedSkin() ?? GameConfigConstants.SkinsDefaultSkinId, loaded.SkyboxName);
-    }
-
-    // Saves the named systems in the game scene, then opens the local systems list on the device.
-    PopulateUpgrades OpenLocalList(params string[] systems)
-    {
-        StartGameToMain();
-        Canvas canvas = NewCanvas().GetComponent<Canvas>();
-        MenuManagerMB menu = SystemsScene.Game(canvas.gameObject);
-        StandIn.Step(Frame);
-        foreach (string name in systems)
-        {
-            menu.saveGameNameInputField.text = name;
-            menu.saveSystem(canvas);
-            StandIn.Run(0.1f);
-        }
-        StandIn.SceneLoading = scene => SystemsScene.List(NewCanvas());
-        Navigation.navigateToUpgrades();
-        StandIn.Run(0.1f);
-        return GameObject.Find("/Canvas/Frame/VisibleRect/Scrollable").GetComponent<PopulateUpgrades>();
     }
 
     [Fact]
@@ -171,13 +174,13 @@ public class SystemsTests : GameTest
         Assert.Equal(2, GameObject.Find("/Canvas/Frame/VisibleRect/Scrollable").transform.childCount);
         foreach (string name in new[] { "Alpha", "Beta" })
         {
-            Assert.Equal(name, SystemsScene.Find<Text>(name + "/NameText").text);
-            Assert.Equal(CoreConstants.LoadScreenOfflineSystemText, SystemsScene.Find<Text>(name + "/InfoText").text);
-            Assert.Equal(Utils.SCREENSHOT_WIDTH, SystemsScene.Find<Image>(name + "/Image").sprite.texture.width);
+            Assert.Equal(name, Find<Text>(name + "/NameText").text);
+            Assert.Equal(CoreConstants.LoadScreenOfflineSystemText, Find<Text>(name + "/InfoText").text);
+            Assert.Equal(Utils.SCREENSHOT_WIDTH, Find<Image>(name + "/Image").sprite.texture.width);
         }
         Assert.Equal("", Utils.findText("/Canvas/NothingHereText").text);
 
-        SystemsScene.Find<Button>("Beta/LoadButton").onClick.Invoke();
+        Find<Button>("Beta/LoadButton").onClick.Invoke();
         StandIn.Step(Frame);
 
         Assert.Equal(CoreConstants.SCENE_GAME, Scene);
@@ -190,17 +193,17 @@ public class SystemsTests : GameTest
         StandIn.Online = false;
         File.WriteAllText(Path.Combine(DataPath, "Broken.ssi"), "not a system");
         PopulateUpgrades list = OpenLocalList("Alpha");
-        Text toast = SystemsScene.Toast(GameObject.Find("Canvas").transform);
+        Text toast = Toast(GameObject.Find("Canvas").transform);
         GameObject dialog = list.deleteConfirmationDialog;
 
-        SystemsScene.Find<Button>("Broken/LoadButton").onClick.Invoke();
+        Find<Button>("Broken/LoadButton").onClick.Invoke();
         StandIn.Run(0.1f);
         Assert.Equal("data is corrupted, loading failed", toast.text);
         Assert.Equal(CoreConstants.SCENE_UPGRADES, Scene);
 
         foreach (string name in new[] { "Broken", "Alpha" })
         {
-            SystemsScene.Find<Button>(name + "/DeleteButton").onClick.Invoke();
+            Find<Button>(name + "/DeleteButton").onClick.Invoke();
             Assert.True(dialog.activeSelf);
             Assert.True(File.Exists(Path.Combine(DataPath, name + ".ssi")));
             list.deleteSaveGameConfirmed();
