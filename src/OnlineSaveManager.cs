@@ -15,10 +15,14 @@ public class OnlineSaveManager {
         }
 
         if (ownSystemsOnline == null || ownSystemsOnline.Count == 0) {
+            Dictionary<string, GravitySystemInfo> lastSearch = new Dictionary<string, GravitySystemInfo>(searchedSystemsOnline);
             ownSystemsOnline = new Dictionary<string, GravitySystemInfo>(searchOnlineSystems(getLocalUserIdentifier()));
+            searchedSystemsOnline = lastSearch;
         }
     }
 
+    public static string API_BASE_URL = "https://www.googleapis.com";
+    public static string CONTENT_BASE_URL = "https://content.googleapis.com";
     private static string CLIENT_ID = "YOUR_CLIENT_ID";
     private static string CLIENT_SECRET = "YOUR_CLIENT_SECRET";
     private static string REFRESH_TOKEN = "YOUR_REFRESH_TOKEN";
@@ -89,7 +93,7 @@ public class OnlineSaveManager {
     private static void initAuthToken() {
         if (AUTH_TOKEN == null) {
             try {
-                HttpWebRequest tokenRequest = (HttpWebRequest)WebRequest.Create("https://www.googleapis.com/oauth2/v4/token?client_id=" + CLIENT_ID + "&client_secret=" + CLIENT_SECRET + "&refresh_token=" + REFRESH_TOKEN + "&grant_type=refresh_token");
+                HttpWebRequest tokenRequest = (HttpWebRequest)WebRequest.Create(API_BASE_URL + "/oauth2/v4/token?client_id=" + CLIENT_ID + "&client_secret=" + CLIENT_SECRET + "&refresh_token=" + REFRESH_TOKEN + "&grant_type=refresh_token");
                 tokenRequest.Method = "POST";
                 tokenRequest.ContentType = "application/x-www-form-urlencoded";
                 string response = getResponseString(tokenRequest);
@@ -143,7 +147,7 @@ public class OnlineSaveManager {
         initAuthToken();
         try {
             string requestedFields = "incompleteSearch,nextPageToken,files(id,name)";
-            HttpWebRequest searchRequest = (HttpWebRequest)WebRequest.Create("https://content.googleapis.com/drive/v3/files?pageSize=250&q=" + WWW.EscapeURL(query) + "&fields=" + WWW.EscapeURL(requestedFields));
+            HttpWebRequest searchRequest = (HttpWebRequest)WebRequest.Create(CONTENT_BASE_URL + "/drive/v3/files?pageSize=250&q=" + WWW.EscapeURL(query) + "&fields=" + WWW.EscapeURL(requestedFields));
             searchRequest.Method = "GET";
             searchRequest.Headers.Add("Authorization", "Bearer " + AUTH_TOKEN);
             string filesMetadata = getResponseString(searchRequest);
@@ -215,7 +219,7 @@ public class OnlineSaveManager {
         initAuthToken();
         try {
             string requestedFields = "nextPageToken,comments(id,content,replies(id,content))";
-            HttpWebRequest commentSearchRequest = (HttpWebRequest)WebRequest.Create("https://content.googleapis.com/drive/v3/files/" + systemFileId + "/comments?pageSize=100&fields=" + WWW.EscapeURL(requestedFields));
+            HttpWebRequest commentSearchRequest = (HttpWebRequest)WebRequest.Create(CONTENT_BASE_URL + "/drive/v3/files/" + systemFileId + "/comments?pageSize=100&fields=" + WWW.EscapeURL(requestedFields));
             commentSearchRequest.Method = "GET";
             commentSearchRequest.Headers.Add("Authorization", "Bearer " + AUTH_TOKEN);
             string commentsMetadata = getResponseString(commentSearchRequest);
@@ -234,7 +238,7 @@ public class OnlineSaveManager {
         initAuthToken();
         try {
             string requestedFields = "id,content,replies(id,content)";
-            HttpWebRequest commentSearchRequest = (HttpWebRequest)WebRequest.Create("https://content.googleapis.com/drive/v3/files/" + systemFileId + "/comments/" + commentId + "?fields=" + WWW.EscapeURL(requestedFields));
+            HttpWebRequest commentSearchRequest = (HttpWebRequest)WebRequest.Create(CONTENT_BASE_URL + "/drive/v3/files/" + systemFileId + "/comments/" + commentId + "?fields=" + WWW.EscapeURL(requestedFields));
             commentSearchRequest.Method = "GET";
             commentSearchRequest.Headers.Add("Authorization", "Bearer " + AUTH_TOKEN);
             string commentsMetadata = getResponseString(commentSearchRequest);
@@ -252,7 +256,7 @@ public class OnlineSaveManager {
             initAuthToken();
             try {
                 string requestedFields = "id,content";
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://content.googleapis.com/drive/v3/files/" + systemFileId + "/comments?fields=" + WWW.EscapeURL(requestedFields));
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(CONTENT_BASE_URL + "/drive/v3/files/" + systemFileId + "/comments?fields=" + WWW.EscapeURL(requestedFields));
                 request.Method = "POST";
                 request.ContentType = "application/json";
                 request.Headers.Add("Authorization", "Bearer " + AUTH_TOKEN);
@@ -292,7 +296,7 @@ public class OnlineSaveManager {
                 viewsValue++;
 
                 string requestedFields = "id,content,replies(id,content)";
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://content.googleapis.com/drive/v3/files/" + systemFileId + "/comments/" + viewsComment.id + "?fields=" + WWW.EscapeURL(requestedFields));
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(CONTENT_BASE_URL + "/drive/v3/files/" + systemFileId + "/comments/" + viewsComment.id + "?fields=" + WWW.EscapeURL(requestedFields));
                 request.Method = "PATCH";
                 request.ContentType = "application/json";
                 request.Headers.Add("Authorization", "Bearer " + AUTH_TOKEN);
@@ -330,7 +334,7 @@ public class OnlineSaveManager {
                 }
 
                 string requestedFields = "id,content";
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://content.googleapis.com/drive/v3/files/" + systemFileId + "/comments/" + viewsComment.id + "/replies?fields=" + WWW.EscapeURL(requestedFields));
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(CONTENT_BASE_URL + "/drive/v3/files/" + systemFileId + "/comments/" + viewsComment.id + "/replies?fields=" + WWW.EscapeURL(requestedFields));
                 request.Method = "POST";
                 request.ContentType = "application/json";
                 request.Headers.Add("Authorization", "Bearer " + AUTH_TOKEN);
@@ -382,7 +386,7 @@ public class OnlineSaveManager {
             string onlineFileName = getOnlineFileName(gravitySystemIdentifier, extension);
 
             if (fileId == null) {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://content.googleapis.com/drive/v3/files?alt=json&fields=id");
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(CONTENT_BASE_URL + "/drive/v3/files?alt=json&fields=id");
                 request.Method = "POST";
                 request.ContentType = "application/json";
                 request.Headers.Add("Authorization", "Bearer " + AUTH_TOKEN);
@@ -398,7 +402,7 @@ public class OnlineSaveManager {
             }
 
             if (fileId != null) {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://www.googleapis.com/upload/drive/v3/files/" + fileId + "?uploadType=media&fields=id");
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(API_BASE_URL + "/upload/drive/v3/files/" + fileId + "?uploadType=media&fields=id");
                 request.Method = "PATCH";
                 request.Headers.Add("Authorization", "Bearer " + AUTH_TOKEN);
 
@@ -449,7 +453,7 @@ public class OnlineSaveManager {
 
     private static HttpWebRequest prepareFileDownloadRequest(string fileId, string contentType) {
         initAuthToken();
-        HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://content.googleapis.com/drive/v3/files/" + fileId + "?alt=media");
+        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(CONTENT_BASE_URL + "/drive/v3/files/" + fileId + "?alt=media");
         request.Method = "GET";
         request.ContentType = contentType;
         request.Headers.Add("Authorization", "Bearer " + AUTH_TOKEN);
