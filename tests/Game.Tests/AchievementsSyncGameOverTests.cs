@@ -14,24 +14,16 @@ public class AchievementsSyncGameOverTests : GameTest
     static readonly Sprite Locked = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
     static readonly Sprite Unlocked = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
 
-    static GameObject Child(Transform parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<RectTransform>();
-        go.transform.SetParent(parent);
-        return go;
-    }
-
     // The achievements tab holds the scrollable under the canvas and the item prefab it copies.
     static void BuildAchievementsScene()
     {
         GameObject item = new GameObject("AchievementItem");
         item.AddComponent<RectTransform>().sizeDelta = new Vector2(200, 240);
-        Child(item.transform, "Image").AddComponent<Image>();
-        foreach (string text in new[] { "NameText", "DescriptionText", "ProgressText" }) Child(item.transform, text).AddComponent<Text>();
-        Child(item.transform, "Custom");
+        Ui<Image>("Image", item.transform);
+        foreach (string text in new[] { "NameText", "DescriptionText", "ProgressText" }) Ui<Text>(text, item.transform);
+        Ui("Custom", item.transform);
 
-        GameObject scrollable = Child(Child(Child(NewCanvas().transform, "Frame").transform, "VisibleRect").transform, "Scrollable");
+        GameObject scrollable = Ui("Scrollable", Ui("VisibleRect", Ui("Frame", NewCanvas().transform).transform).transform);
         ((RectTransform)scrollable.transform).sizeDelta = new Vector2(800, 600);
         PopulateAchievements populate = scrollable.AddComponent<PopulateAchievements>();
         populate.scrollableItemPrefab = item;

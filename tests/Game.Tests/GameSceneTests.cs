@@ -15,14 +15,6 @@ public class GameSceneTests : GameTest
     GameObject optionsDialog;
     Text toast, usedText;
 
-    static T Ui<T>(Transform parent, string name) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<RectTransform>();
-        go.transform.SetParent(parent, false);
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
     // A planet look as PlanetsMaterials' prefabs hold it: a mesh with two materials and a light.
     static GameObject Look(Transform prefabs, string name)
     {
@@ -42,9 +34,9 @@ public class GameSceneTests : GameTest
         planet.transform.SetParent(prefabs, false);
         planet.GetComponent<SphereCollider>().isTrigger = true;
         planet.GetComponent<TrailRenderer>().material = new Material((Shader)null);
-        GameObject skinItem = Ui<Image>(prefabs, "SkinItem").gameObject;
+        GameObject skinItem = Ui<Image>("SkinItem", prefabs).gameObject;
         skinItem.AddComponent<Button>();
-        Ui<Image>(skinItem.transform, "LockImage");
+        Ui<Image>("LockImage", skinItem.transform);
 
         GameObject looks = new GameObject("PlanetsMaterials");
         looks.SetActive(false);
@@ -56,42 +48,42 @@ public class GameSceneTests : GameTest
         materials.planetPrefabPayedTexture = Look(prefabs, "Texture");
         looks.SetActive(true);
 
-        Transform ui = Ui<RectTransform>(NewCanvas().transform, "Menu");
+        Transform ui = Ui<RectTransform>("Menu", NewCanvas().transform);
         ui.gameObject.AddComponent<CanvasGroup>();
         MenuFadeInOut fade = ui.gameObject.AddComponent<MenuFadeInOut>();
         elements = ui.gameObject.AddComponent<MenuElementsInit>();
-        elements.PauseButtonToggle = Ui<Toggle>(ui, "Pause");
-        elements.Camera2DToggle = Ui<Toggle>(ui, "2D");
-        elements.Camera3DToggle = Ui<Toggle>(ui, "3D");
-        elements.AddOrbitBiggestToggle = Ui<Toggle>(ui, "OrbitBiggest");
-        elements.AddOrbitClosestToggle = Ui<Toggle>(ui, "OrbitClosest");
-        elements.AddOrbitNoneToggle = Ui<Toggle>(ui, "OrbitNone");
-        elements.TrailsOnOffToggle = Ui<Toggle>(ui, "Trails");
-        elements.AnimationSpeedSlider = Ui<Slider>(ui, "AnimationSpeed");
-        elements.asteroidsBeltToggle = Ui<Toggle>(ui, "AsteroidsBelt");
+        elements.PauseButtonToggle = Ui<Toggle>("Pause", ui);
+        elements.Camera2DToggle = Ui<Toggle>("2D", ui);
+        elements.Camera3DToggle = Ui<Toggle>("3D", ui);
+        elements.AddOrbitBiggestToggle = Ui<Toggle>("OrbitBiggest", ui);
+        elements.AddOrbitClosestToggle = Ui<Toggle>("OrbitClosest", ui);
+        elements.AddOrbitNoneToggle = Ui<Toggle>("OrbitNone", ui);
+        elements.TrailsOnOffToggle = Ui<Toggle>("Trails", ui);
+        elements.AnimationSpeedSlider = Ui<Slider>("AnimationSpeed", ui);
+        elements.asteroidsBeltToggle = Ui<Toggle>("AsteroidsBelt", ui);
         elements.asteroidsBeltToggle.isOn = false;
         elements.asteroidsBeltToggle.image = elements.asteroidsBeltToggle.gameObject.AddComponent<Image>();
-        elements.asteroidsBeltCheckImage = Ui<Image>(ui, "AsteroidsBeltCheck");
+        elements.asteroidsBeltCheckImage = Ui<Image>("AsteroidsBeltCheck", ui);
         elements.asteroidsBeltButtonLocked = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-        usedText = Ui<Text>(ui, "UsedPlanets");
-        toast = Ui<Text>(ui, "Toast");
+        usedText = Ui<Text>("UsedPlanets", ui);
+        toast = Ui<Text>("Toast", ui);
         toast.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
         toast.gameObject.AddComponent<ToastMessagesManager>();
-        Image arrow = Ui<Image>(ui, "AddArrow");
+        Image arrow = Ui<Image>("AddArrow", ui);
         arrow.gameObject.SetActive(false);
 
         menu = ui.gameObject.AddComponent<MenuManagerMB>();
-        menu.singlePlanetOptionsToggle = optionsToggle = Ui<Toggle>(ui, "SinglePlanetOptions");
+        menu.singlePlanetOptionsToggle = optionsToggle = Ui<Toggle>("SinglePlanetOptions", ui);
         optionsToggle.isOn = false;
-        optionsDialog = Ui<SinglePlanetOptionsInit>(ui, "SinglePlanetOptionsDialog").gameObject;
+        optionsDialog = Ui<SinglePlanetOptionsInit>("SinglePlanetOptionsDialog", ui).gameObject;
         menu.singlePlanetOptionsDialog = optionsDialog;
         Transform dialog = optionsDialog.transform;
-        Ui<Slider>(dialog, "TrailSizeSlider");
-        Ui<Button>(dialog, "ChangePlanetTypeButton");
-        Ui<Image>(dialog, "ChangePlanetTypeImage");
-        Ui<Button>(dialog, "FollowPlanetButton");
-        Transform frame = Ui<RectTransform>(dialog, "PlanetTypesScrollFrame");
-        SinglePlanetOptionsSkinsInit skins = Ui<SinglePlanetOptionsSkinsInit>(Ui<RectTransform>(frame, "VisibleRect"), "Scrollable");
+        Ui<Slider>("TrailSizeSlider", dialog);
+        Ui<Button>("ChangePlanetTypeButton", dialog);
+        Ui<Image>("ChangePlanetTypeImage", dialog);
+        Ui<Button>("FollowPlanetButton", dialog);
+        Transform frame = Ui<RectTransform>("PlanetTypesScrollFrame", dialog);
+        SinglePlanetOptionsSkinsInit skins = Ui<SinglePlanetOptionsSkinsInit>("Scrollable", Ui<RectTransform>("VisibleRect", frame));
         skins.scrollableItemPrefab = skinItem;
         skins.initScript = optionsDialog.GetComponent<SinglePlanetOptionsInit>();
         optionsDialog.SetActive(false);
@@ -509,11 +501,11 @@ public class GameSceneTests : GameTest
         elements.AddOrbitClosestToggle.isOn = true;
         Assert.True(UserDataUtils.isOrbitClosestPlanetEnabled());
 
-        CanvasGroup panel = Ui<CanvasGroup>(GameObject.Find("Canvas").transform, "Panel");
+        CanvasGroup panel = Ui<CanvasGroup>("Panel", GameObject.Find("Canvas").transform);
         panel.alpha = 0f;
         panel.interactable = false;
         panel.gameObject.SetActive(false);
-        Toggle show = Ui<Toggle>(GameObject.Find("Canvas").transform, "ShowPanel");
+        Toggle show = Ui<Toggle>("ShowPanel", GameObject.Find("Canvas").transform);
         show.gameObject.AddComponent<ShowHideMenu>().performToggleShowHide(panel);
         RunUntil(() => panel.interactable && panel.alpha >= 1f, 1f);
         Assert.True(panel.gameObject.activeSelf);
@@ -561,7 +553,7 @@ public class GameSceneTests : GameTest
         background.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(200, 100), new Rect(0, 0, 200, 100), Vector2.zero);
         background.AddComponent<BackgroundScaler>();
         Animator loading = new GameObject("LoadingText", typeof(Animator)).GetComponent<Animator>();
-        Image[] images = { Ui<Image>(NewCanvas().transform, "A"), Ui<Image>(GameObject.Find("Canvas").transform, "B") };
+        Image[] images = { Ui<Image>("A", NewCanvas().transform), Ui<Image>("B", GameObject.Find("Canvas").transform) };
         foreach (Image image in images)
         {
             image.color = new Color(1, 1, 1, 0);

@@ -24,6 +24,8 @@ public abstract class GameTest : IDisposable
     {
         StandIn.Reset();
         ResetGameStatics();
+        // No test reaches the real online addresses: they point at a closed port on this machine.
+        OnlineSaveManager.API_BASE_URL = OnlineSaveManager.CONTENT_BASE_URL = "http://127.0.0.1:9";
         DataPath = Path.Combine(root, "storage", "emulated", "0", "Android", "data", "com.example.spacesim", "files");
         StandIn.PersistentDataPath = DataPath;
     }
@@ -102,5 +104,38 @@ public abstract class GameTest : IDisposable
         canvas.AddComponent<RectTransform>();
         canvas.AddComponent<Canvas>();
         return canvas;
+    }
+
+    // A UI object under the parent (none: a root) with a RectTransform and the components given.
+    protected static GameObject Ui(string name, Transform parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        foreach (Type t in components) go.AddComponent(t);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    // A UI object under the parent, then its component of type T (added if it has none).
+    protected static T Ui<T>(string name, Transform parent) where T : Component
+    {
+        GameObject go = Ui(name, parent);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    // The planets a game scene needs: an inactive PlanetsMaterials holder whose five looks are one
+    // mesh with two materials, then the main camera with the planets model and its planet prefab.
+    protected static void PlanetsScene()
+    {
+        GameObject look = new GameObject("PlanetLook", typeof(MeshRenderer));
+        look.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null) };
+        GameObject materials = new GameObject("PlanetsMaterials");
+        materials.SetActive(false);
+        PlanetsMaterials pm = materials.AddComponent<PlanetsMaterials>();
+        pm.planetPrefabPlain = pm.planetPrefabAsteroid = pm.planetPrefabSun = pm.planetPrefabEarth = pm.planetPrefabPayedTexture = look;
+        materials.SetActive(true);
+        GameObject camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        camera.SetActive(false);
+        camera.AddComponent<PlanetsModel>().PlanetPrefab = new GameObject("Planet", typeof(Planet));
+        camera.SetActive(true);
     }
 }

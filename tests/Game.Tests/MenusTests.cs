@@ -10,14 +10,6 @@ using GD = ModuleGameDataManager;
 
 public class MenusTests : GameTest
 {
-    static T Add<T>(string name, GameObject parent) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<RectTransform>();
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
     static GameObject NewCamera()
     {
         GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
@@ -30,11 +22,11 @@ public class MenusTests : GameTest
     // manager, the back handler and the rating controller.
     static void BuildMain()
     {
-        GameObject canvas = NewCanvas();
-        GameObject panel = Add<ResourceDisplayPanelScript>("ResourceDisplayPanel", canvas).gameObject;
-        Add<Text>("CoinsAmountText", panel);
-        Add<Text>("EnergyAmountText", panel);
-        Add<PlayerLevelUpdate>("Level", canvas).snakeLevelText = Add<Text>("LevelText", canvas);
+        Transform canvas = NewCanvas().transform;
+        Transform panel = Ui<ResourceDisplayPanelScript>("ResourceDisplayPanel", canvas).transform;
+        Ui<Text>("CoinsAmountText", panel);
+        Ui<Text>("EnergyAmountText", panel);
+        Ui<PlayerLevelUpdate>("Level", canvas).snakeLevelText = Ui<Text>("LevelText", canvas);
         GameObject camera = NewCamera();
         camera.AddComponent<BackButtonExit>();
         camera.AddComponent<RateGameController>();
@@ -303,16 +295,16 @@ public class MenusTests : GameTest
     public void TutorialPagesByButtonsAndSwipesSnapsToTheNearestPageAndCompletesOnTheLast()
     {
         StartToMain();
-        GameObject canvas = GameObject.Find("Canvas");
-        TutorialScrollController tutorial = Add<TutorialScrollController>("Tutorial", canvas);
+        Transform canvas = GameObject.Find("Canvas").transform;
+        TutorialScrollController tutorial = Ui<TutorialScrollController>("Tutorial", canvas);
         ((RectTransform)tutorial.transform).sizeDelta = new Vector2(300, 200);
         GameObject content = new GameObject("Content");
         content.AddComponent<RectTransform>().SetParent(tutorial.transform, false);
         ScrollRect scroll = tutorial.GetComponent<ScrollRect>();
         scroll.content = (RectTransform)content.transform;
-        tutorial.nextButton = Add<Button>("Next", canvas);
-        tutorial.previousButton = Add<Button>("Previous", canvas);
-        tutorial.pageNumberLabel = Add<Text>("Page", canvas);
+        tutorial.nextButton = Ui<Button>("Next", canvas);
+        tutorial.previousButton = Ui<Button>("Previous", canvas);
+        tutorial.pageNumberLabel = Ui<Text>("Page", canvas);
         StandIn.Step(Frame);
         Assert.Equal("How to play 1/8", tutorial.pageNumberLabel.text);
         Assert.False(tutorial.previousButton.interactable);
@@ -351,7 +343,7 @@ public class MenusTests : GameTest
         popups.SetActive(false);
         new GameObject("TutorialDisplay").AddComponent<TutorialDisplayController>().tutorialPopups = popups;
         MenuManagerMB menus = new GameObject("Menus").AddComponent<MenuManagerMB>();
-        Toggle help = Add<Toggle>("HelpToggle", GameObject.Find("Canvas"));
+        Toggle help = Ui<Toggle>("HelpToggle", GameObject.Find("Canvas").transform);
         help.isOn = false;
         help.onValueChanged.AddListener(menus.switchHelpOnOff);
         help.gameObject.AddComponent<TutorialEnableOnFirstRun>();

@@ -12,14 +12,6 @@ public class ShopTests : GameTest
 {
     const string Items = "/Canvas/Frame/VisibleRect/Scrollable/";
 
-    static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        if (go.GetComponent<RectTransform>() == null) go.AddComponent<RectTransform>();
-        if (parent != null) go.transform.SetParent(parent.transform);
-        return go;
-    }
-
     static GameObject Sized(GameObject go, float width, float height)
     {
         go.GetComponent<RectTransform>().sizeDelta = new Vector2(width, height);
@@ -32,17 +24,17 @@ public class ShopTests : GameTest
     {
         if (scene == CoreConstants.SCENE_GAME) { BuildGameScene(); return; }
         if (scene != CoreConstants.SCENE_SHOP && scene != CoreConstants.SCENE_MORE_GAMES) return;
-        GameObject canvas = NewCanvas();
-        GameObject panel = Child(canvas, "ResourceDisplayPanel", typeof(ResourceDisplayPanelScript));
-        Child(panel, "CoinsAmountText", typeof(Text));
-        Child(panel, "EnergyAmountText", typeof(Text));
-        Child(canvas, "RestorePurchasesButton", typeof(Button), typeof(RestorePurchasesButtonController));
-        GameObject item = Sized(Child(null, "Item"), 200, 240);
-        Child(item, "Image", typeof(Image));
+        Transform canvas = NewCanvas().transform;
+        GameObject panel = Ui("ResourceDisplayPanel", canvas, typeof(ResourceDisplayPanelScript));
+        Ui("CoinsAmountText", panel.transform, typeof(Text));
+        Ui("EnergyAmountText", panel.transform, typeof(Text));
+        Ui("RestorePurchasesButton", canvas, typeof(Button), typeof(RestorePurchasesButtonController));
+        GameObject item = Sized(Ui("Item", null), 200, 240);
+        Ui("Image", item.transform, typeof(Image));
         bool shop = scene == CoreConstants.SCENE_SHOP;
-        Child(item, shop ? "ItemNameText" : "GameNameText", typeof(Text));
-        Child(Child(item, shop ? "PurchaseButton" : "MoreInfoButton", typeof(Button)), shop ? "CurrencyCostText" : "ButtonText", typeof(Text));
-        GameObject scrollable = Sized(Child(Child(Child(canvas, "Frame"), "VisibleRect"), "Scrollable"), 800, 600);
+        Ui(shop ? "ItemNameText" : "GameNameText", item.transform, typeof(Text));
+        Ui(shop ? "CurrencyCostText" : "ButtonText", Ui(shop ? "PurchaseButton" : "MoreInfoButton", item.transform, typeof(Button)).transform, typeof(Text));
+        GameObject scrollable = Sized(Ui("Scrollable", Ui("VisibleRect", Ui("Frame", canvas).transform).transform), 800, 600);
         var lists = shop ? new AbstractScrollableContent[] { scrollable.AddComponent<PopulateEnergyShop>(), scrollable.AddComponent<PopulateSkinsShop>(), scrollable.AddComponent<PopulateCoinsShop>() }
             : new AbstractScrollableContent[] { scrollable.AddComponent<PopulateMoreGames>() };
         foreach (var list in lists)
@@ -55,17 +47,7 @@ public class ShopTests : GameTest
 
     static void BuildGameScene()
     {
-        GameObject plain = new GameObject("PlanetPlain", typeof(MeshRenderer));
-        plain.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null) };
-        GameObject materials = new GameObject("PlanetsMaterials");
-        materials.SetActive(false);
-        PlanetsMaterials pm = materials.AddComponent<PlanetsMaterials>();
-        pm.planetPrefabPlain = pm.planetPrefabAsteroid = pm.planetPrefabSun = pm.planetPrefabEarth = pm.planetPrefabPayedTexture = plain;
-        materials.SetActive(true);
-        GameObject camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-        camera.SetActive(false);
-        camera.AddComponent<PlanetsModel>().PlanetPrefab = new GameObject("Planet", typeof(Planet));
-        camera.SetActive(true);
+        PlanetsScene();
         NewCanvas();
         new GameObject("Menu", typeof(CanvasGroup), typeof(MenuFadeInOut));
     }

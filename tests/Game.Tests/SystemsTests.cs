@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -8,30 +7,12 @@ using Xunit;
 // What the game scene and the systems screen hold for the systems jobs (J20, J21, J23, J24).
 public abstract class SystemsTest : GameTest
 {
-    protected static GameObject Ui(string name, Transform parent, params Type[] components)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        foreach (Type t in components) go.AddComponent(t);
-        if (parent != null) go.transform.SetParent(parent, false);
-        return go;
-    }
-
     protected static Text Toast(Transform canvas) { return Ui("Toast", canvas, typeof(Text), typeof(CanvasGroup), typeof(ToastMessagesManager)).GetComponent<Text>(); }
 
     // The game scene: planets model on the main camera, the save dialog and the menu behaviour.
     protected static MenuManagerMB Game(GameObject canvas)
     {
-        GameObject materials = new GameObject("PlanetsMaterials");
-        materials.SetActive(false);
-        PlanetsMaterials pm = materials.AddComponent<PlanetsMaterials>();
-        GameObject planetUi = new GameObject("PlanetUi", typeof(MeshRenderer));
-        planetUi.GetComponent<MeshRenderer>().material = new Material((Shader)null);
-        pm.planetPrefabPlain = pm.planetPrefabAsteroid = pm.planetPrefabSun = pm.planetPrefabEarth = pm.planetPrefabPayedTexture = planetUi;
-        materials.SetActive(true);
-        GameObject camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-        camera.SetActive(false);
-        camera.AddComponent<PlanetsModel>().PlanetPrefab = new GameObject("Planet", typeof(Planet));
-        camera.SetActive(true);
+        PlanetsScene();
         GameObject menus = new GameObject("Menus");
         menus.SetActive(false);
         MenuManagerMB menu = menus.AddComponent<MenuManagerMB>();
