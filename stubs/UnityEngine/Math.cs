@@ -182,7 +182,6 @@ namespace UnityEngine
 
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
 

@@ -46,17 +46,12 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal static object Call(Component target, string name, params object[] args)
+        internal static void Call(Component target, string name, params object[] args)
         {
             MethodInfo m = Find(target.GetType(), name);
-            if (m == null) return null;
-            try
-            {
-                object result = m.Invoke(target, m.GetParameters().Length == 0 ? null : args.Take(1).ToArray());
-                if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
-                return result;
-            }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+            if (m == null) return;
+            try { m.Invoke(target, m.GetParameters().Length == 0 ? null : args.Take(1).ToArray()); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
         internal static void SendMessage(GameObject go, string name, object value)
