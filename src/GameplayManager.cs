@@ -93,9 +93,10 @@ public class GameplayManager : MonoBehaviour {
     private static void updateGlobalRank(string highScoresLeaderboardId)
     {
         Social.LoadScores(highScoresLeaderboardId, (IScore[] scores) => {
-            if (scores != null && scores.Length > 0)
+            IScore playerScore = scores == null ? null : System.Array.Find(scores, score => score.userID == Social.localUser.id);
+            if (playerScore != null)
             {
-                GameOverDialogBehaviour.updateGlobalRank(scores[0].rank);
+                GameOverDialogBehaviour.updateGlobalRank(playerScore.rank);
             }
         });
     }

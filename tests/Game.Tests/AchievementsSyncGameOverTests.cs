@@ -107,13 +107,14 @@ public class AchievementsSyncGameOverTests : GameTest
         var titleData = (Dictionary<string, string>)typeof(M).GetField("titleData", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         titleData[M.TITLE_DATA_REWARD_FOR_SHARE_HIGHSCORE_ID] = "5";
         const string Dialog = "/Canvas/GameOverDialogPrefab(Clone)/";
+        Social.boards[Board] = new Dictionary<string, long> { ["rival"] = 500, ["other"] = 60 };
 
         GameplayManager.giveEndGameReward(60, 10);
 
         Assert.Equal("New High Score!", Text(Dialog + "TitleText"));
         Assert.Equal("Score: 60 + 10 bonus", Text(Dialog + "ScoreText"));
         Assert.Equal("70", Text(Dialog + "PersonalBestText"));
-        Assert.Equal("1", Text(Dialog + "GlobalRankText"));
+        Assert.Equal("2", Text(Dialog + "GlobalRankText"));
         Assert.Equal("+5", Text(Dialog + "ShareButton/ShareRewardText"));
         Assert.Equal(70, M.getPlayerStatisticIfAvailable(M.PLAYER_STAT_TOP_SCORE));
         Assert.Equal(175, M.getPlayerStatisticIfAvailable(M.PLAYER_STAT_VIRTUAL_COINS));
