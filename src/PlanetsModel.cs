@@ -77,6 +77,7 @@ public class PlanetsModel : MonoBehaviour {
 		gameObjectStatic = this.gameObject;
 		UsedPlanetsTextStatic = this.UsedPlanetsText;
 		IsRealisticEngineUsed = UserDataUtils.useRealisticEngine();
+		IsPaused = UserDataUtils.isPaused();
 
 		if(IsRealisticEngineUsed)
 		{

@@ -147,6 +147,18 @@ public class GameSceneTests : GameTest
         before = PlanetsModel.planets.Select(Location).ToArray();
         StandIn.Run(1f);
         Assert.Equal(before, PlanetsModel.planets.Select(Location).ToArray());
+
+        // Left with Escape, then a new run (unpaused at first) from the saved data keeps the pause.
+        StandIn.HoldKey(KeyCode.Escape, true);
+        RunUntil(() => Scene == CoreConstants.SCENE_MAIN_MENU, 1f);
+        StandIn.HoldKey(KeyCode.Escape, false);
+        PlanetsModel.IsPaused = false;
+        ModuleGameDataManager.initGameData(System.IO.File.ReadAllBytes(System.IO.Path.Combine(DataPath, "DefaultGame")));
+        StartGameScene();
+        Assert.True(elements.PauseButtonToggle.isOn);
+        before = PlanetsModel.planets.Select(Location).ToArray();
+        StandIn.Run(1f);
+        Assert.Equal(before, PlanetsModel.planets.Select(Location).ToArray());
         Assert.Empty(StandIn.Errors);
     }
 
