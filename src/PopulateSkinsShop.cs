@@ -58,7 +58,9 @@ public class PopulateSkinsShop : AbstractShopItem
 	protected override void callSpecificItemPurchasedCallback(CatalogItem catalogItem, Button button){
 		populatePriceText(catalogItem); 
 		addSpecificButtonListener(catalogItem, button);
-		updateEquipedSkinId(catalogItem.ItemId);
+		if(!catalogItem.ItemId.StartsWith("texture_premium_")){
+			updateEquipedSkinId(catalogItem.ItemId);
+		}
 	}
 
 	protected override void addSpecificButtonListener(CatalogItem catalogItem, Button button){

@@ -158,6 +158,11 @@ public class ShopTests : GameTest
         Assert.Equal("Buy", TextAt(locked + "/PurchaseButton/CurrencyCostText").text);
         ButtonAt(locked + "/PurchaseButton").onClick.Invoke();
         Assert.False(ModuleGameDataManager.isItemUnlocked(locked));
+        // A paid planet texture is unlocked, never applied: the skybox stays.
+        StorePays(locked);
+        Assert.Equal("Unlocked", TextAt(locked + "/PurchaseButton/CurrencyCostText").text);
+        Assert.Equal("Applied", TextAt(owned + "/PurchaseButton/CurrencyCostText").text);
+        Assert.Equal(owned, ModuleGameDataManager.getUserDataValue(ModuleGameDataManager.USER_DATA_PLAYER_SKIN_ID));
 
         Open(Navigation.navigateToGame, CoreConstants.SCENE_GAME);
         Assert.Empty(StandIn.Errors);
