@@ -153,7 +153,7 @@ public class GameSceneTests : GameTest
         RunUntil(() => Scene == CoreConstants.SCENE_MAIN_MENU, 1f);
         StandIn.HoldKey(KeyCode.Escape, false);
         PlanetsModel.IsPaused = false;
-        ModuleGameDataManager.initGameData(System.IO.File.ReadAllBytes(System.IO.Path.Combine(DataPath, "DefaultGame")));
+        ReloadSavedData();
         StartGameScene();
         Assert.True(elements.PauseButtonToggle.isOn);
         before = PlanetsModel.planets.Select(Location).ToArray();

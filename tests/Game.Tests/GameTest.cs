@@ -76,6 +76,9 @@ public abstract class GameTest : IDisposable
 
     protected static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
+    // The game data as a new run reads it back from the device.
+    protected void ReloadSavedData() { ModuleGameDataManager.initGameData(File.ReadAllBytes(Path.Combine(DataPath, "DefaultGame"))); }
+
     // The splash scene: its Loader runs its genuine check on the first frame; the test then sets
     // the result it may not get, and the real Loader goes on with its modules.
     protected static Loader StartBehindGenuineCheck()

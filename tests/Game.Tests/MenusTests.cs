@@ -94,7 +94,7 @@ public class MenusTests : GameTest
 
         Nav().rateNever();
         GD.setPlayerStatistics(GD.PLAYER_STAT_PLAYER_LOGINS, 9);
-        GD.initGameData(File.ReadAllBytes(Path.Combine(DataPath, "DefaultGame")));
+        ReloadSavedData();
         Assert.Equal(-1, Stat(GD.PLAYER_STAT_GAME_RATED));
         new GameObject("Rate").AddComponent<RateGameController>();
         StandIn.Step(Frame);
@@ -136,7 +136,7 @@ public class MenusTests : GameTest
             StandIn.Step(Frame);
             Assert.Equal((scene, tab), (Scene, Navigation.LOADED_SCENE_DATA));
             Assert.Contains(UnityEngine.Analytics.Analytics.Events, e => e.Item1 == "Scene Loaded" && e.Item2.ContainsKey(scene));
-            GD.initGameData(File.ReadAllBytes(Path.Combine(DataPath, "DefaultGame")));
+            ReloadSavedData();
             Assert.Equal(scene.Length + tab.Length, Stat(GD.PLAYER_STAT_VIRTUAL_COINS));
         }
     }
@@ -226,7 +226,7 @@ public class MenusTests : GameTest
         GameObject.Find(SettingsPath("")).GetComponent<SettingsController>().saveSettings();
         StandIn.Step(Frame);
         Assert.Null(GameObject.Find(SettingsPath("")));
-        GD.initGameData(File.ReadAllBytes(Path.Combine(DataPath, "DefaultGame")));
+        ReloadSavedData();
         Assert.Equal(("0.5", "0.25", "False"), (GD.getUserDataValue(GD.USER_DATA_BACKGROUND_MUSIC_VOLUME_ID),
             GD.getUserDataValue(GD.USER_DATA_SOUND_EFFECTS_VOLUME_ID), GD.getUserDataValue(GD.USER_DATA_KEEP_SCREEN_ON_ID)));
 

@@ -123,7 +123,7 @@ public class ShopTests : GameTest
         Assert.Equal("10", Utils.findText("EnergyAmountText").text);
         Assert.Equal("Unlocked", TextAt(five + "/PurchaseButton/CurrencyCostText").text);
         Assert.False(ButtonAt(five + "/PurchaseButton").interactable);
-        ModuleGameDataManager.initGameData(System.IO.File.ReadAllBytes(System.IO.Path.Combine(DataPath, "DefaultGame")));
+        ReloadSavedData();
         Assert.True(ModuleGameDataManager.isItemAvailableInInventory(five));
         Assert.Equal(10, Stat(ModuleGameDataManager.PLAYER_STAT_VIRTUAL_GEMS));
     }
@@ -194,7 +194,7 @@ public class ShopTests : GameTest
 
         ModuleGameDataManager.purchaseVirtualMoneyItem(item, started, completed);
         Assert.Equal(new[] { "started", "True upgrade upgrade1" }, calls);
-        ModuleGameDataManager.initGameData(System.IO.File.ReadAllBytes(System.IO.Path.Combine(DataPath, "DefaultGame")));
+        ReloadSavedData();
         Assert.Equal(5, Stat(ModuleGameDataManager.PLAYER_STAT_VIRTUAL_COINS));
         Assert.True(ModuleGameDataManager.isItemAvailableInInventory("upgrade1"));
         Assert.Null(GameObject.Find("/Canvas/ConfirmGetResourcesDialogPrefab(Clone)"));
