@@ -366,8 +366,8 @@ public class OnlineSaveManager {
         string updatedSystemFileId = uploadFile(systemName, ".ssi", CONTENT_TYPE_SYSTEM, gsi.systemFileId);
         string updatedImageFileId = uploadFile(systemName, ".png", CONTENT_TYPE_IMAGE, gsi.imageFileId);
 
-        gsi.systemFileId = updatedSystemFileId;
-        gsi.imageFileId = updatedImageFileId;
+        gsi.systemFileId = updatedSystemFileId ?? gsi.systemFileId;
+        gsi.imageFileId = updatedImageFileId ?? gsi.imageFileId;
         if (gsi.viewsCommentId == null) {
             CommentData viewsComment = createViewsComment(updatedSystemFileId, null);
             if (viewsComment != null) {
@@ -438,10 +438,16 @@ public class OnlineSaveManager {
         try {
             HttpWebRequest request = prepareFileDownloadRequest(fileId, contentType);
             request.BeginGetResponse((result) => {
-                HttpWebRequest req = (HttpWebRequest)result.AsyncState;
-                WebResponse response = req.EndGetResponse(result);
+                byte[] fullData = null;
+                try {
+                    HttpWebRequest req = (HttpWebRequest)result.AsyncState;
+                    WebResponse response = req.EndGetResponse(result);
 
-                byte[] fullData = downloadFullData(response);
+                    fullData = downloadFullData(response);
+                } catch (Exception e) {
+                    AUTH_TOKEN = null;
+                    Utils.logError(e);
+                }
 
                 postResponseAction(fullData);
             }, request);
@@ -532,7 +538,7 @@ public class OnlineSaveManager {
                     chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
                     chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                     chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
                     bool chainIsValid = chain.Build((X509Certificate2)certificate);
                     if (!chainIsValid) {
                         isOk = false;

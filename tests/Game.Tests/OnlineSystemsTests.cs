@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Security;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -70,6 +73,13 @@ public class OnlineSystemsTests : SystemsTest, IDisposable
 
         Find<Button>("Moon Base/UploadButton").onClick.Invoke();
         Assert.Equal(CoreConstants.LoadScreenOnlineSystemUploadButtonText, Find<Text>("Moon Base/UploadButton/Text").text);
+        // A re-upload refused once keeps updating the same online file.
+        OnlineSaveManager.GravitySystemInfo uploaded = OnlineSaveManager.getGravitySystemInfo(OnlineSaveManager.getLocalUserIdentifier() + "Moon Base");
+        string systemFileId = uploaded.systemFileId;
+        server.ExpireTokens();
+        Find<Button>("Moon Base/UploadButton").onClick.Invoke();
+        Find<Button>("Moon Base/UploadButton").onClick.Invoke();
+        Assert.Equal(systemFileId, uploaded.systemFileId);
         Assert.Equal("ONLINE: 0 Views, 0 Likes", Find<Text>("Moon Base/InfoText").text);
         Find<Button>("Moon Base/ShareButton").onClick.Invoke();
         Assert.Equal(Path.Combine(DataPath, "Moon Base.png"), NativeShare.Shared.Single().path);
@@ -82,6 +92,12 @@ public class OnlineSystemsTests : SystemsTest, IDisposable
         Assert.Equal("ONLINE: 0 Views, 0 Likes", Find<Text>(moon + "/InfoText").text);
         RunUntil(() => Find<Image>(moon + "/Image").sprite != null, 5f);
         Assert.Equal(Utils.SCREENSHOT_WIDTH, Find<Image>(moon + "/Image").sprite.texture.width);
+        // A download that fails still answers, with no data.
+        byte[] missing = new byte[0];
+        var answered = new System.Threading.ManualResetEventSlim();
+        OnlineSaveManager.downloadFileAsync("missing", OnlineSaveManager.CONTENT_TYPE_IMAGE, bytes => { missing = bytes; answered.Set(); });
+        Assert.True(answered.Wait(5000));
+        Assert.Null(missing);
         Assert.Equal(new[] { moon }, Search(list => list.searchOwnSystems()));
         Assert.Contains(Assert.Single(Search(list => list.searchRandomSystem())), new[] { moon, "Sstandin-device-0001--Comet" });
 
@@ -139,5 +155,19 @@ public class OnlineSystemsTests : SystemsTest, IDisposable
         Assert.Empty(Search("Comet"));
         Assert.Equal(CoreConstants.LoadScreenNoOnlineSystems, NothingHere);
         Assert.Single(Search("Comet"));
+    }
+
+    [Fact]
+    public void AServerWhoseCertificateIsSelfSignedIsRefused()
+    {
+        using (RSA key = RSA.Create(2048))
+        using (X509Certificate2 certificate = new CertificateRequest("CN=www.googleapis.com", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+            .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1)))
+        using (X509Chain chain = new X509Chain())
+        {
+            chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+            Assert.False(chain.Build(certificate));
+            Assert.False(OnlineSaveManager.MyRemoteCertificateValidationCallback(null, certificate, chain, SslPolicyErrors.RemoteCertificateChainErrors));
+        }
     }
 }
