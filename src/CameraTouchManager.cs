@@ -65,7 +65,9 @@ public class CameraTouchManager : MonoBehaviour {
                 planetToFollowDelta = (orgDist - projected);
             }
             cameraPoint = planetToFollow.Data.Location;
-            gameObject.transform.position = planetToFollow.Data.Location - (planetToFollow.Data.Speed / planetToFollow.Data.Speed.magnitude * planetToFollowDistance) + planetToFollowDelta;
+            if (planetToFollow.Data.Speed.magnitude > 0) {
+                gameObject.transform.position = planetToFollow.Data.Location - (planetToFollow.Data.Speed / planetToFollow.Data.Speed.magnitude * planetToFollowDistance) + planetToFollowDelta;
+            }
             Quaternion newRotation = Quaternion.LookRotation(cameraPoint - transform.position);
             gameObject.transform.rotation = newRotation;
             autoMoveOriginalLocation = null;

@@ -6,6 +6,7 @@ public class MenuFadeInOut : MonoBehaviour
 
     private CanvasGroup group;
     private bool visible;
+    private bool fading;
 
     private static float FADE_OUT_DELAY = UserDataUtils.getMenuFadeOutDelay();
     private static float FADE_OUT_SPEED = 2f;
@@ -21,13 +22,19 @@ public class MenuFadeInOut : MonoBehaviour
         group = GetComponent<CanvasGroup>();
     }
 
+    // a disabled object's fade coroutine stops, so the next Update may start another
+    void OnDisable()
+    {
+        fading = false;
+    }
+
     void Update()
     {
         if(!fadeoutEnabled) {
             return;
         }
 
-        if (Input.GetKey(KeyCode.Escape)) {
+        if (Input.GetKeyDown(KeyCode.Escape)) {
             if(visible) {
                 navigateToMain();
             } else {
@@ -38,11 +45,11 @@ public class MenuFadeInOut : MonoBehaviour
         if (fadeoutValue > 0) {
             if (visible) {
                 fadeoutValue -= Time.deltaTime;
-            } else {
+            } else if (!fading) {
                 StartCoroutine(fadeIn());
             }
         } else {
-            if(visible) {
+            if(visible && !fading) {
                 StartCoroutine(fadeOut());
             }
         }
@@ -72,11 +79,13 @@ public class MenuFadeInOut : MonoBehaviour
             yield break;
         }
         group.interactable = false;
+        fading = true;
         while (group.alpha > 0) {
             group.alpha -= Time.deltaTime / FADE_OUT_SPEED;
             yield return null;
         }
         visible = false;
+        fading = false;
     }
 
     IEnumerator fadeIn()
@@ -85,11 +94,13 @@ public class MenuFadeInOut : MonoBehaviour
             yield break;
         }
         group.interactable = true;
+        fading = true;
         while (group.alpha < 1) {
             group.alpha += Time.deltaTime / FADE_OUT_SPEED;
             yield return null;
         }
         visible = true;
+        fading = false;
     }
 
 }

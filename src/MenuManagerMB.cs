@@ -83,12 +83,12 @@ public class MenuManagerMB : MonoBehaviour
             } else {
                 fullFileName = Utils.takeScreenshotInternal(screenshotFileName);
             }
-            if (canvas != null) {
-                canvas.enabled = true;
-            }
             ToastMessagesManager.setTextToDisplay(messageWhenDone);
         } catch (Exception e) {
             Utils.logError(e);
+        }
+        if (canvas != null) {
+            canvas.enabled = true;
         }
 
         if (shareScreenshot) {

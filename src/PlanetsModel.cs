@@ -195,7 +195,10 @@ public class PlanetsModel : MonoBehaviour {
 		
 		//load CameraTouchManager.cameraPoint
 		Planet largestPlanet = getLargestPlanet();
-		CameraTouchManager.cameraPoint = largestPlanet.Data.Location;
+		if(largestPlanet != null)
+		{
+			CameraTouchManager.cameraPoint = largestPlanet.Data.Location;
+		}
 		
 		//load skybox (defaults are set upon module pulling the config)
 		string skyboxId = saveData.SkyboxName;
@@ -1094,7 +1097,10 @@ public class PlanetsModel : MonoBehaviour {
 			centerOfMass += pd.Location;
 		}
 		
-		centerOfMass /= data.PlanetsData.Count;
+		if(data.PlanetsData.Count > 0)
+		{
+			centerOfMass /= data.PlanetsData.Count;
+		}
 		
 		foreach(PlanetData pd in data.PlanetsData)
 		{

@@ -13,6 +13,7 @@ public class ShowHideMenu : MonoBehaviour
             Toggle toggle = gameObject.GetComponent<Toggle>();
             if(toggle != null)
             {
+                StopAllCoroutines();
                 if(toggle.isOn)
                 {
                     StartCoroutine(performShow(group));

@@ -60,12 +60,10 @@ namespace UnityEngine
     public static class Input
     {
         internal static Touch[] touchList = new Touch[0];
-        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         public static int touchCount { get { return touchList.Length; } }
         public static Touch[] touches { get { return touchList.ToArray(); } }
         public static Touch GetTouch(int index) { return touchList[index]; }
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         internal static void EndFrame() { down.Clear(); }
     }

@@ -208,6 +208,7 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine); }
+        public void StopAllCoroutines() { foreach (Coroutine co in Runtime.coroutines) if (co.owner == this) co.finished = true; }
         public void Invoke(string methodName, float time) { Runtime.invokes.Add((Time.time + time, this, methodName)); }
         public static void print(object message) { Debug.Log(message); }
     }

@@ -33,7 +33,6 @@ namespace UnityEngine
 
         public static void SetTouches(params Touch[] touches) { Input.touchList = touches.ToArray(); }
         public static void PressKey(KeyCode key) { Input.down.Add(key); }
-        public static void HoldKey(KeyCode key, bool held) { if (held) Input.held.Add(key); else Input.held.Remove(key); }
 
         public static void SendPause(bool paused) { Broadcast("OnApplicationPause", paused); }
         public static void SendFocus(bool focused) { Broadcast("OnApplicationFocus", focused); }
@@ -47,7 +46,7 @@ namespace UnityEngine
             Runtime.Reset();
             Resources.ClearCache();
             Time.Reset();
-            Input.touchList = new Touch[0]; Input.held.Clear(); Input.down.Clear();
+            Input.touchList = new Touch[0]; Input.down.Clear();
             Online = true; QuitRequested = false; SceneLoading = null;
             OpenedUrls.Clear(); Errors.Clear(); InstalledPackages.Clear();
             SceneManagement.SceneManager.Reset();

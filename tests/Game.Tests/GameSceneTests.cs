@@ -149,9 +149,8 @@ public class GameSceneTests : GameTest
         Assert.Equal(before, PlanetsModel.planets.Select(Location).ToArray());
 
         // Left with Escape, then a new run (unpaused at first) from the saved data keeps the pause.
-        StandIn.HoldKey(KeyCode.Escape, true);
+        StandIn.PressKey(KeyCode.Escape);
         RunUntil(() => Scene == CoreConstants.SCENE_MAIN_MENU, 1f);
-        StandIn.HoldKey(KeyCode.Escape, false);
         PlanetsModel.IsPaused = false;
         ReloadSavedData();
         StartGameScene();
@@ -308,6 +307,15 @@ public class GameSceneTests : GameTest
         StandIn.Step(Frame);
         Assert.Empty(PlanetsModel.planets);
         Assert.Empty(Object.FindObjectsOfType<Planet>());
+
+        // Left empty, the system is saved and starts again empty, with its camera and skybox.
+        StandIn.PressKey(KeyCode.Escape);
+        RunUntil(() => Scene == CoreConstants.SCENE_MAIN_MENU, 1f);
+        RenderSettings.skybox = null;
+        StartGameScene();
+        Assert.Empty(PlanetsModel.planets);
+        Assert.False(float.IsNaN(cam.transform.position.x));
+        Assert.Equal("skybox_default", RenderSettings.skybox.name);
     }
 
     [Fact]
@@ -465,6 +473,19 @@ public class GameSceneTests : GameTest
         Assert.Equal(Location(b), CameraTouchManager.cameraPoint);
         Assert.True(Vector3.Angle(cam.transform.forward, Location(b) - cam.transform.position) < 0.1f, "looks at the followed planet");
 
+        // Paused, a planet added with no drag stands still; following it keeps the camera in place.
+        elements.PauseButtonToggle.isOn = true;
+        elements.AddOrbitNoneToggle.isOn = true;
+        menu.addMenuSelectionChanged(true);
+        Drag(new Vector2(300, 600), new Vector2(300, 600));
+        Planet still = PlanetsModel.planets.Last();
+        menu.optionsMenuSelectionChanged(true);
+        OpenOptions(still);
+        Utils.findButton(Dialog + "FollowPlanetButton").onClick.Invoke();
+        Vector3 position = cam.transform.position;
+        StandIn.Run(0.5f);
+        Assert.Equal(position, cam.transform.position);
+
         OpenOptions(a);
         Assert.Equal(5f, Utils.findSlider(Dialog + "TrailSizeSlider").value);
         Utils.findButton(Dialog + "ChangePlanetTypeButton").onClick.Invoke();
@@ -523,6 +544,15 @@ public class GameSceneTests : GameTest
         Assert.True(panel.gameObject.activeSelf);
         show.isOn = false;
         show.GetComponent<ShowHideMenu>().performToggleShowHide(panel);
+        StandIn.Step(Frame);
+        // Toggled back on while hiding, the panel shows fully and stays.
+        show.isOn = true;
+        show.GetComponent<ShowHideMenu>().performToggleShowHide(panel);
+        RunUntil(() => panel.interactable && panel.alpha >= 1f, 1f);
+        StandIn.Run(0.5f);
+        Assert.True(panel.gameObject.activeSelf);
+        show.isOn = false;
+        show.GetComponent<ShowHideMenu>().performToggleShowHide(panel);
         RunUntil(() => !panel.gameObject.activeSelf, 1f);
     }
 
@@ -534,16 +564,20 @@ public class GameSceneTests : GameTest
         CanvasGroup group = GameObject.Find("/Canvas/Menu").GetComponent<CanvasGroup>();
         StandIn.Run(7f);
         Assert.Equal(1f, group.alpha);
+        // Each fade takes its two seconds: halfway after one.
+        StandIn.Run(2f);
+        Assert.InRange(group.alpha, 0.3f, 0.7f);
         RunUntil(() => group.alpha <= 0f && !group.interactable, 3f);
         StandIn.SetTouches(At(new Vector2(640, 100), TouchPhase.Began)); StandIn.Step(Frame);
         StandIn.SetTouches();
+        StandIn.Run(1f);
+        Assert.InRange(group.alpha, 0.3f, 0.7f);
         RunUntil(() => group.alpha >= 1f && group.interactable, 3f);
 
         menu.addMenuSelectionChanged(true);
         Drag(new Vector2(300, 600), new Vector2(310, 600));
-        StandIn.HoldKey(KeyCode.Escape, true);
+        StandIn.PressKey(KeyCode.Escape);
         RunUntil(() => Scene == CoreConstants.SCENE_MAIN_MENU, 1f);
-        StandIn.HoldKey(KeyCode.Escape, false);
         SaveGameData saved = (SaveGameData)ModuleGameDataManager.getGameSpecificData();
         Assert.Equal(6, saved.PlanetsData.Count);
         Assert.Equal(1, PlanetsModel.getNumberOfUsedCustomPlanetsInSystem(saved));
