@@ -54,4 +54,9 @@ public class AppearScript : MonoBehaviour
 
 	}
 
+	void OnDestroy()
+	{
+		scriptsIds.Remove(this.GetInstanceID());
+	}
+
 }

@@ -51,7 +51,7 @@ public class AudioManagerSingleton : MonoBehaviour
         // y se recupera con el Instance de arriba
         if (instance != null && instance != this)
         {
-            Destroy(instance);
+            Destroy(gameObject);
             instance = Instance;
         }
         // Se asigna la instancia
@@ -79,7 +79,7 @@ public class AudioManagerSingleton : MonoBehaviour
 
     public void setAudioSourcePosition(Vector3 pos)
     {
-        gameObject.transform.position = Camera.main.transform.position;
+        gameObject.transform.position = pos;
     }
 
     private void initAudioClips()

@@ -23,7 +23,7 @@ public class ShareSingleton : MonoBehaviour
     {
         if (instance != null && instance != this)
         {
-            Destroy(instance);
+            Destroy(gameObject);
             instance = Instance;
         }
         else

@@ -286,9 +286,9 @@ public class TutorialScrollController : MonoBehaviour, IBeginDragHandler, IEndDr
 		}
 		else 
 		{
-			// The signs are chosen so a positive delta means the content moved left or up, which
-			// leads to the next page.
-			deltaPosition = -(dragStartPosition.y - scrollRect.content.anchoredPosition.y);
+			// As moving left does horizontally, moving the content down gives a positive delta,
+			// which leads to the next page.
+			deltaPosition = dragStartPosition.y - scrollRect.content.anchoredPosition.y;
 		}
 
 		// Example with width 300: a 150-unit drag in 0.2 seconds steps one page, while a 400-unit

@@ -289,6 +289,12 @@ public class MenusTests : GameTest
         Assert.Equal("background_menus", music.played.Last().name);
         Assert.Equal(3, music.played.Count);
         Assert.Equal(new[] { "button_click", "game_over", "upgrade_unlock" }, effects.played.Select(c => c.name));
+
+        // A second manager placed in a scene goes; the first one stays the instance.
+        new GameObject("AudioManagerCopy", typeof(AudioSource), typeof(AudioSource), typeof(AudioManagerSingleton));
+        StandIn.Step(Frame);
+        Assert.Same(AudioManagerSingleton.Instance, Assert.Single(UnityEngine.Object.FindObjectsOfType<AudioManagerSingleton>()));
+        Assert.Same(music.gameObject, AudioManagerSingleton.Instance.gameObject);
     }
 
     [Fact]
@@ -333,6 +339,21 @@ public class MenusTests : GameTest
         Assert.Equal("How to play 8/8", tutorial.pageNumberLabel.text);
         Assert.False(tutorial.nextButton.interactable);
         Assert.True(Completed("F06"));
+
+        // Paging vertically, later pages lie below: a quick swipe moving the content down goes on.
+        TutorialScrollController vertical = Ui<TutorialScrollController>("VerticalTutorial", canvas);
+        ((RectTransform)vertical.transform).sizeDelta = new Vector2(300, 200);
+        ScrollRect verticalScroll = vertical.GetComponent<ScrollRect>();
+        verticalScroll.horizontal = false;
+        verticalScroll.content = new GameObject("VerticalContent").AddComponent<RectTransform>();
+        vertical.pageNumberLabel = Ui<Text>("VerticalPage", canvas);
+        StandIn.Step(Frame);
+        vertical.OnBeginDrag(null);
+        vertical.OnDrag(null);
+        verticalScroll.content.anchoredPosition -= new Vector2(0, 150);
+        StandIn.Run(0.1f);
+        vertical.OnEndDrag(null);
+        Assert.Equal("How to play 2/8", vertical.pageNumberLabel.text);
     }
 
     [Fact]
