@@ -124,6 +124,7 @@ public sealed class GameOverDialogBehaviour : MonoBehaviour
             else
             {
                 ShareSingleton.Instance.shareText(highScoresShareText);
+                highScoresShareText = null;
                 StartCoroutine(giveShareRewardsDelayed());
             }
         }

@@ -51,7 +51,7 @@ public class PlanetsMaterials : MonoBehaviour
     }
 
     public static string getRandomPlanetMaterialId() {
-        int selectedId = 1 + Mathf.RoundToInt(UnityEngine.Random.value * (GameConfigConstants.PlanetSkinsFree - 1));
+        int selectedId = UnityEngine.Random.Range(1, GameConfigConstants.PlanetSkinsFree + 1);
         return PLANET_FREE_MATERIAL_PREFIX + selectedId;
     }
 

@@ -18,7 +18,7 @@ public class PopulateMoreGames : AbstractScrollableContent {
 	
 	//on focus event, recheck for installed status
 	private void OnApplicationFocus(bool hasFocus) {
-		if (hasFocus) {
+		if (hasFocus && dranevexGames != null) {
 			//just recall the populate for every game, so we do not need separate logic
 			foreach (DranevexGameInfo game in dranevexGames) {
 				populateButtonActionAndText(game);

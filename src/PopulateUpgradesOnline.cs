@@ -293,8 +293,8 @@ public class PopulateUpgradesOnline : PopulateUpgrades
             {
                 foundSystems.Add(returnedSystems.ElementAt(randomValue).Key);
             }
-            populateFoundSystemsAfterSearch();
         }
+        populateFoundSystemsAfterSearch();
     }
 
     public void searchSystems(Text searchTextField)

@@ -620,6 +620,7 @@ public class Utils : MonoBehaviour
 
 		//Save image to file
 		System.IO.File.WriteAllBytes(fileName, imageBytes);
+		Destroy(screenImage);
 		return fileName;
 	}
 

@@ -440,6 +440,7 @@ namespace UnityEngine
 
         // 0..1 inclusive, like Unity.
         public static float value => (float)(rng.Next(0, 16777217) / 16777216.0);
+        public static int Range(int minInclusive, int maxExclusive) { return rng.Next(minInclusive, maxExclusive); }
 
         public static Quaternion rotation
         {

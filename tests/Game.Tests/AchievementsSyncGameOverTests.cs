@@ -121,6 +121,8 @@ public class AchievementsSyncGameOverTests : GameTest
         Assert.Equal(1, M.getPlayerStatisticIfAvailable(M.PLAYER_STAT_PLAYED_GAMES));
         Assert.Equal(70, Social.boards[Board]["standin-player"]);
 
+        // Shared twice, the reward comes once.
+        GameObject.Find(Dialog).GetComponent<GameOverDialogBehaviour>().shareHighScores();
         GameObject.Find(Dialog).GetComponent<GameOverDialogBehaviour>().shareHighScores();
         Assert.Contains(NativeShare.Shared, s => s.text.StartsWith("New High Score: 60!!"));
         StandIn.Run(1.4f);

@@ -211,7 +211,12 @@ public class ShopTests : GameTest
         Start();
         string snake = "more_games_battle_snake", sub = "more_games_crazy_sub";
         StandIn.InstalledPackages.Add("com.example.battlesnake");
-        Open(Navigation.navigateToMoreGames, CoreConstants.SCENE_MORE_GAMES);
+        // Focus regained as the screen opens, before the list is read, changes nothing.
+        Navigation.navigateToMoreGames();
+        StandIn.Step(Frame);
+        StandIn.SendFocus(true);
+        Assert.Empty(StandIn.Errors);
+        Open(() => { }, CoreConstants.SCENE_MORE_GAMES);
 
         Assert.Equal(new[] { snake, sub }, Listed());
         Assert.Equal("Crazy\nSub", TextAt(sub + "/GameNameText").text);
