@@ -445,7 +445,6 @@ public class OnlineSaveManager {
 
                     fullData = downloadFullData(response);
                 } catch (Exception e) {
-                    AUTH_TOKEN = null;
                     Utils.logError(e);
                 }
 
