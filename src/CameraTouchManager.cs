@@ -158,16 +158,16 @@ public class CameraTouchManager : MonoBehaviour {
                         this.addArrowImage.gameObject.SetActive(false);
                         // erstellen des planeten
                         float distanceForZAxis = (transform.position - cameraPoint).magnitude;
-                        Vector3 vector3 = new Vector3(touchStartPositionOne.Value.x, touchStartPositionOne.Value.y, distanceForZAxis);
-                        Vector3 newObjectLocation = attachedCamera.ScreenToWorldPoint(vector3);
+                        Vector3 touchStartScreenPoint = new Vector3(touchStartPositionOne.Value.x, touchStartPositionOne.Value.y, distanceForZAxis);
+                        Vector3 newObjectLocation = attachedCamera.ScreenToWorldPoint(touchStartScreenPoint);
                         if (MenuManager.isAddingAsteroidsCloudEnabled()) {
-                            Vector3 vector3_1 = new Vector3(touchStartPositionOne.Value.x + deltaX, touchStartPositionOne.Value.y + deltaY, distanceForZAxis);
-                            Vector3 vector_endx = attachedCamera.ScreenToWorldPoint(vector3_1);
-                            float belt_radius = Vector3.Distance(newObjectLocation, vector_endx);
+                            Vector3 touchEndScreenPoint = new Vector3(touchStartPositionOne.Value.x + deltaX, touchStartPositionOne.Value.y + deltaY, distanceForZAxis);
+                            Vector3 touchEndLocation = attachedCamera.ScreenToWorldPoint(touchEndScreenPoint);
+                            float belt_radius = Vector3.Distance(newObjectLocation, touchEndLocation);
                             PlanetsModel.addNewAsteroidsCloud(newObjectLocation, belt_radius, transform);
                         } else {
-                            Vector3 vector3_2 = new Vector3(-deltaX, -deltaY, 0);
-                            Vector3 speed = transform.TransformDirection(vector3_2);
+                            Vector3 localSpeed = new Vector3(-deltaX, -deltaY, 0);
+                            Vector3 speed = transform.TransformDirection(localSpeed);
                             PlanetsModel.addNewPlanet(newObjectLocation, speed, transform);
                         }
                     } else if (UserDataUtils.isOrbitNoneEnabled() || MenuManager.isAddingAsteroidsCloudEnabled()) {

@@ -11,7 +11,7 @@ public class PlanetData
     public SerializableVector3 Force;
     public float TrailTime;
     public bool IsManuallyAdded;
-    public SerializableVector3 Scale = (SerializableVector3)Vector3.zero;
+    public SerializableVector3 Scale = Vector3.zero;
     public string MaterialId;
 
     public PlanetData(float mass,
@@ -27,7 +27,7 @@ public class PlanetData
 
         Location = locationVector;
         Speed = speedVector;
-        Force = (SerializableVector3)Vector3.zero;
+        Force = Vector3.zero;
 
         if (scaleVector == Vector3.zero) {
             float radius = PlanetsModel.getDefaultRadiusForMass(mass) * 2;

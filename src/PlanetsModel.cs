@@ -215,8 +215,8 @@ public class PlanetsModel : MonoBehaviour {
 		PlanetData pd1 = new PlanetData(100000, new Vector3(-178.9813f, -244.8246f, 2006.311f), new Vector3(0.3568003f, 0.0001272412f, -0.6073966f), Vector3.zero, UserDataUtils.getPlanetTrailLength(), false, "PLANET_4");
 		PlanetData pd2 = new PlanetData(1100, new Vector3(-3420.939f, -241.9355f, -180.9484f), new Vector3(-38.48071f, 0.1875228f, 57.9024f), Vector3.zero, UserDataUtils.getPlanetTrailLength(), false, "PLANET_3");
 		PlanetData pd3 = new PlanetData(100, new Vector3(1228.078f, -247.3778f, 4660.184f), new Vector3(62.04071f, 0.06369253f, -26.98816f), Vector3.zero, UserDataUtils.getPlanetTrailLength(), false, "PLANET_6");
-		PlanetData pd4 = new PlanetData(10, new Vector3(1655.142f, -247.788f, 1807.691f), new Vector3(-7.527343f, -0.1827228f, -70.36968f), Vector3.zero, UserDataUtils.getPlanetTrailLength(), false, "ASTEROID");
-		PlanetData pd5 = new PlanetData(10, new Vector3(22.35647f, 3785.164f, 3762.209f), new Vector3(51.99224f, -22.35422f, 44.94981f), Vector3.zero, UserDataUtils.getPlanetTrailLength(), false, "ASTEROID");
+		PlanetData pd4 = new PlanetData(10, new Vector3(1655.142f, -247.788f, 1807.691f), new Vector3(-7.527343f, -0.1827228f, -70.36968f), Vector3.zero, UserDataUtils.getPlanetTrailLength(), false, PlanetsMaterials.ASTEROID);
+		PlanetData pd5 = new PlanetData(10, new Vector3(22.35647f, 3785.164f, 3762.209f), new Vector3(51.99224f, -22.35422f, 44.94981f), Vector3.zero, UserDataUtils.getPlanetTrailLength(), false, PlanetsMaterials.ASTEROID);
 		
 		List<PlanetData> pds = new List<PlanetData>();
 		pds.Add(pd1);
@@ -466,12 +466,12 @@ public class PlanetsModel : MonoBehaviour {
     {
 		for(int i = 0; i < planets.Count; i++)
 		{
-			Planet body1 = (Planet)planets[i];
+			Planet body1 = planets[i];
 			body1.Data.Force = Vector3.zero;
 
 			for(int j = 0; j < planets.Count; j++)
 			{
-				Planet body2 = (Planet)planets[j];
+				Planet body2 = planets[j];
 			
 			    if (i != j)
 				{	
@@ -485,8 +485,7 @@ public class PlanetsModel : MonoBehaviour {
 					}
 					
 					float forceMagnitude = gravityForce * body1.Data.Mass * body2.Data.Mass / (mag*mag);
-					PlanetData data = body1.Data;
-					data.Force = (Vector3)data.Force + forceMagnitude * distVector / mag;
+					body1.Data.Force += forceMagnitude * distVector / mag;
 			    }
 			}
 			
@@ -494,11 +493,9 @@ public class PlanetsModel : MonoBehaviour {
 		
 		foreach(Planet body in planets)
 		{
-			PlanetData data = body.Data;
-			data.Speed = (Vector3)data.Speed + (Vector3)body.Data.Force / body.Data.Mass;
+			body.Data.Speed += (Vector3)body.Data.Force / body.Data.Mass;
 
-			PlanetData dd = body.Data;
-			dd.Location = (Vector3)dd.Location + (Vector3)body.Data.Speed;
+			body.Data.Location += (Vector3)body.Data.Speed;
 
 			body.transform.position = body.Data.Location;
 		}
@@ -510,8 +507,8 @@ public class PlanetsModel : MonoBehaviour {
 		{
 			for(int j=i+1; j < planets.Count; j++)
 			{
-				Planet body1 = (Planet)planets[i];
-				Planet body2 = (Planet)planets[j];
+				Planet body1 = planets[i];
+				Planet body2 = planets[j];
 				
 				// Calculate the exerted force
 				Vector3 distVector = ((Vector3)body2.Data.Location - (Vector3)body1.Data.Location);
@@ -521,14 +518,12 @@ public class PlanetsModel : MonoBehaviour {
 				{
 					// Force exerted by Body2 on Body1
 					float forceMagnitude = gravityForce * body2.Data.Mass / magSquared;
-					PlanetData data = body1.Data;
-					data.Speed = (Vector3)data.Speed + forceMagnitude * distVector;
+					body1.Data.Speed += forceMagnitude * distVector;
 	
 				
 					// Force exerted by Body1 on body2
 					forceMagnitude = gravityForce * body1.Data.Mass / magSquared;
-					PlanetData addData = body2.Data;
-					addData.Speed = (Vector3)addData.Speed - forceMagnitude * distVector;
+					body2.Data.Speed -= forceMagnitude * distVector;
 				}
 			}
 		}
@@ -538,8 +533,7 @@ public class PlanetsModel : MonoBehaviour {
 			if(body != null)
 			{
 				//apply gravity effect for masses
-				PlanetData data = body.Data;
-				data.Location = (Vector3)data.Location + (Vector3)body.Data.Speed;
+				body.Data.Location += (Vector3)body.Data.Speed;
 				
 				body.transform.position = body.Data.Location;
 				
@@ -573,15 +567,15 @@ public class PlanetsModel : MonoBehaviour {
 	{
 		if(mass < AVAILABLE_MASSES[1])
 		{
-			return "ASTEROID";
+			return PlanetsMaterials.ASTEROID;
 		}
 		else if(mass >= AVAILABLE_MASSES[AVAILABLE_MASSES.Length - 1] && mass < BLACK_HOLE_MASS)
 		{
-			return "SUN";
+			return PlanetsMaterials.SUN;
 		}
 		else if(mass >= BLACK_HOLE_MASS)
 		{
-			return "BLACK_HOLE";
+			return PlanetsMaterials.BLACK_HOLE;
 		}
 		
 		return PlanetsMaterials.getRandomPlanetMaterialId();
@@ -655,8 +649,7 @@ public class PlanetsModel : MonoBehaviour {
 		{
 			foreach(Planet planet in planets)
 			{
-				PlanetData data = planet.Data;
-				data.Speed = (Vector3)data.Speed - (systemImpulse / systemMass);
+				planet.Data.Speed -= systemImpulse / systemMass;
 			}
 		}
 	}
@@ -669,11 +662,11 @@ public class PlanetsModel : MonoBehaviour {
 			return;
 		}
 		
-		Vector3 point1 = trans.InverseTransformPoint((Vector3)planet.Data.Location);
-		Vector3 point2 = trans.InverseTransformPoint((Vector3)planetToOrbit.Data.Location);
+		Vector3 point1 = trans.InverseTransformPoint(planet.Data.Location);
+		Vector3 point2 = trans.InverseTransformPoint(planetToOrbit.Data.Location);
 
-		Vector3 velocity1 = trans.InverseTransformDirection((Vector3)planet.Data.Speed);
-		Vector3 velocity2 = trans.InverseTransformDirection((Vector3)planetToOrbit.Data.Speed);
+		Vector3 velocity1 = trans.InverseTransformDirection(planet.Data.Speed);
+		Vector3 velocity2 = trans.InverseTransformDirection(planetToOrbit.Data.Speed);
 
 		float dist = 0f;
 		float massSum = 0f;
@@ -741,7 +734,7 @@ public class PlanetsModel : MonoBehaviour {
 		Planet closestPlanet = null;
 		foreach (Planet planet in planets)
 		{
-			float distance = (((Vector3)planet.Data.Location) - location).magnitude;
+			float distance = (planet.Data.Location - location).magnitude;
 			if(closestPlanet == null || distance < minLength)
 			{
 				closestPlanet = planet;
@@ -836,15 +829,15 @@ public class PlanetsModel : MonoBehaviour {
 		{
 			Vector3 trans = (Vector3)planet2.Location - (Vector3)planet1.Location;
 			float massRate = planet2.Mass/massResult; 
-			Vector3 positionResult = ((Vector3)planet1.Location) + (trans * massRate);
+			Vector3 positionResult = planet1.Location + (trans * massRate);
 			
-			Vector3 velocityResult = getVelocityAfterImpact((Vector3)planet1.Speed, planet1.Mass, (Vector3)planet2.Speed, planet2.Mass);
+			Vector3 velocityResult = getVelocityAfterImpact(planet1.Speed, planet1.Mass, planet2.Speed, planet2.Mass);
 
 			bool isManuallyAdded = planet1.IsManuallyAdded || planet2.IsManuallyAdded;
 
 			//collided planets use the material of the one with higher mass, unless the mass predefines the result (e.g. sun or black hole)
 			string materialId = getDefaultMaterialIdForMass(massResult);
-			if(!"BLACK_HOLE".Equals(materialId) && !"SUN".Equals(materialId))
+			if(!PlanetsMaterials.BLACK_HOLE.Equals(materialId) && !PlanetsMaterials.SUN.Equals(materialId))
 			{
 				materialId = planet1.Mass > planet2.Mass ? planet1.MaterialId : planet2.MaterialId;
 			} 
@@ -920,7 +913,7 @@ public class PlanetsModel : MonoBehaviour {
 		addSaveVectorData(saveGameData.CameraLocation, SAVE_LOAD_CAMERA_LOCATION, -1, saveGameEntries);
 		addSaveQuaternionData(saveGameData.CameraRotation, SAVE_LOAD_CAMERA_ROTATION, -1, saveGameEntries);
 		
-		string fullFileName = Utils.getFullStorageFileName(fileName, ".ssi");
+		string fullFileName = Utils.getFullStorageFileName(fileName, Utils.SAVE_FILE_EXTENSION);
 		//create file it it is not existing or reset it if it is existing (by creating it again and closing it)
 		if(!System.IO.File.Exists(fullFileName))
 		{
@@ -934,7 +927,7 @@ public class PlanetsModel : MonoBehaviour {
 	{
 		try
 		{
-			string fullFileName = Utils.getFullStorageFileName(fileName, ".ssi");
+			string fullFileName = Utils.getFullStorageFileName(fileName, Utils.SAVE_FILE_EXTENSION);
 			string[] dataRows = System.IO.File.ReadAllLines(fullFileName);
 			return loadGameDataFromDataRows(dataRows, fileName);
 		}
