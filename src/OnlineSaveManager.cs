@@ -174,7 +174,7 @@ public class OnlineSaveManager {
                         searchedSystemsOnline.Add(gravitySystemIdentifier, existingGSI);
                     }
 
-                    if (fileInfo.name.EndsWith(".png")) {
+                    if (fileInfo.name.EndsWith(Utils.SCREENSHOT_FILE_EXTENSION)) {
                         existingGSI.imageFileId = fileInfo.id;
                     } else {
                         existingGSI.systemFileId = fileInfo.id;
@@ -270,8 +270,7 @@ public class OnlineSaveManager {
                 fillPayloadInRequest(payloadData, request);
 
                 string response = getResponseString(request);
-                CommentData newComment = JsonUtility.FromJson<CommentData>(response);
-                return newComment;
+                return JsonUtility.FromJson<CommentData>(response);
             } catch (Exception e) {
                 AUTH_TOKEN = null;
                 Utils.logError(e);
@@ -305,7 +304,7 @@ public class OnlineSaveManager {
                 byte[] payloadData = System.Text.Encoding.UTF8.GetBytes(payload);
                 fillPayloadInRequest(payloadData, request);
 
-                string response = getResponseString(request);
+                getResponseString(request);
             }
         } catch (Exception e) {
             AUTH_TOKEN = null;
@@ -343,7 +342,7 @@ public class OnlineSaveManager {
                 byte[] payloadData = System.Text.Encoding.UTF8.GetBytes(payload);
                 fillPayloadInRequest(payloadData, request);
 
-                string response = getResponseString(request);
+                getResponseString(request);
             }
         } catch (Exception e) {
             AUTH_TOKEN = null;
@@ -363,8 +362,8 @@ public class OnlineSaveManager {
             ownSystemsOnline.Add(gravitySystemIdentifier, gsi);
         }
 
-        string updatedSystemFileId = uploadFile(systemName, ".ssi", CONTENT_TYPE_SYSTEM, gsi.systemFileId);
-        string updatedImageFileId = uploadFile(systemName, ".png", CONTENT_TYPE_IMAGE, gsi.imageFileId);
+        string updatedSystemFileId = uploadFile(systemName, Utils.SAVE_FILE_EXTENSION, CONTENT_TYPE_SYSTEM, gsi.systemFileId);
+        string updatedImageFileId = uploadFile(systemName, Utils.SCREENSHOT_FILE_EXTENSION, CONTENT_TYPE_IMAGE, gsi.imageFileId);
 
         gsi.systemFileId = updatedSystemFileId ?? gsi.systemFileId;
         gsi.imageFileId = updatedImageFileId ?? gsi.imageFileId;
@@ -410,7 +409,7 @@ public class OnlineSaveManager {
                 byte[] fileBytes = File.ReadAllBytes(fullFileName);
                 fillPayloadInRequest(fileBytes, request);
 
-                string response = getResponseString(request);
+                getResponseString(request);
 
                 return fileId;
             }

@@ -176,20 +176,20 @@ public class Utils : MonoBehaviour
 	/// </summary>
 	public static string getPriceTextCompact(string priceText)
 	{
-		string artifSeq9 = "000000000";
-		string artifSeq6 = "000000";
-		string artifSeq3 = "000";
-		if (priceText.EndsWith(artifSeq9) == true)
+		string billionZeros = "000000000";
+		string millionZeros = "000000";
+		string thousandZeros = "000";
+		if (priceText.EndsWith(billionZeros) == true)
 		{
-			return priceText.Substring(0, priceText.Length - artifSeq9.Length) + "B";
+			return priceText.Substring(0, priceText.Length - billionZeros.Length) + "B";
 		}
-		else if (priceText.EndsWith(artifSeq6) == true)
+		else if (priceText.EndsWith(millionZeros) == true)
 		{
-			return priceText.Substring(0, priceText.Length - artifSeq6.Length) + "M";
+			return priceText.Substring(0, priceText.Length - millionZeros.Length) + "M";
 		}
-		else if (priceText.EndsWith(artifSeq3) == true)
+		else if (priceText.EndsWith(thousandZeros) == true)
 		{
-			return priceText.Substring(0, priceText.Length - artifSeq3.Length) + "K";
+			return priceText.Substring(0, priceText.Length - thousandZeros.Length) + "K";
 		}
 
 		return priceText;
@@ -542,12 +542,11 @@ public class Utils : MonoBehaviour
 		string nameToUse = GameConfigConstants.ScreenshotFilenameStart + "_" + DateTime.Now.Year + "_"
 			+ DateTime.Now.Month + "_" + DateTime.Now.Day + "_" + DateTime.Now.Hour + "_" + DateTime.Now.Minute
 			+ "_" + DateTime.Now.Second;
-		string fileName = nameToUse + SCREENSHOT_FILE_EXTENSION;
 		string storageLocal = Utils.getFullStorageFileName(nameToUse, SCREENSHOT_FILE_EXTENSION);
 		string storageGallery = null;
 
-		string downloadsFolder = getParentFolderAndroid(Application.persistentDataPath, 4);
-		storageGallery = Path.Combine(downloadsFolder, "DCIM/" + GameConfigConstants.ScreenshotGalleryName + "/");
+		string storageRootFolder = getParentFolderAndroid(Application.persistentDataPath, 4);
+		storageGallery = Path.Combine(storageRootFolder, "DCIM/" + GameConfigConstants.ScreenshotGalleryName + "/");
 
 		if (storageGallery != null)
 		{
@@ -747,8 +746,7 @@ public class Utils : MonoBehaviour
 		try
 		{
 			AndroidJavaClass uPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject activity = uPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-			return activity;
+			return uPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		}
 		catch (Exception)
 		{
@@ -811,7 +809,7 @@ public class Utils : MonoBehaviour
 			{
 				// The coroutine runs on mb, so if mb's GameObject is destroyed or deactivated
 				// within the one-second delay, the statistic is never added.
-				mb.StartCoroutine(executeDelayedStatSet(1f, statisticToIncrease, 1));
+				mb.StartCoroutine(executeDelayedStatAdd(1f, statisticToIncrease, 1));
 			}
 			else
 			{
@@ -822,14 +820,11 @@ public class Utils : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Despite its name, newValue is passed as an amount to add or remove, not a value to set.
-	/// </summary>
-	private static IEnumerator executeDelayedStatSet(float delayTime, string playerStatId, int newValue)
+	private static IEnumerator executeDelayedStatAdd(float delayTime, string playerStatId, int amount)
 	{
 		yield return new WaitForSeconds(delayTime);
 
-		ModuleGameDataManager.addRemovePlayerStatistic(playerStatId, newValue);
+		ModuleGameDataManager.addRemovePlayerStatistic(playerStatId, amount);
 		Utils.updateResourcesPanel();
 	}
 
