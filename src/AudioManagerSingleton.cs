@@ -69,8 +69,8 @@ public class AudioManagerSingleton : MonoBehaviour
         // two sources both stay null, and the volume and effect methods below need them.
         if (audioSources != null && audioSources.Length > 1)
         {
-            audioSourceBackgroundMusic = audioSources[0] as AudioSource;
-            audioSourceSoundEffects = audioSources[1] as AudioSource;
+            audioSourceBackgroundMusic = audioSources[0];
+            audioSourceSoundEffects = audioSources[1];
         }
 
         // Initialize AudioClips

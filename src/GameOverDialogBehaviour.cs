@@ -23,14 +23,14 @@ public sealed class GameOverDialogBehaviour : MonoBehaviour
 
     public static GameObject showGameOverDialogWithBonus(int coinsRewarded, string multiplayerRank, int lastHighScore, bool highScoreAchieved, int bonusCoins)
     {
-        GameObject confirmationDialogPrefab = Utils.showConfirmationDialog(CoreConstants.GameOverDialogPrefab);
+        GameObject gameOverDialog = Utils.showConfirmationDialog(CoreConstants.GameOverDialogPrefab);
 
-        if (confirmationDialogPrefab != null && GameConfigConstants.GameOverDialogPositionY != 0f)
+        if (gameOverDialog != null && GameConfigConstants.GameOverDialogPositionY != 0f)
         {
-            confirmationDialogPrefab.transform.localPosition = new Vector3(
-                    confirmationDialogPrefab.transform.localPosition.x,
+            gameOverDialog.transform.localPosition = new Vector3(
+                    gameOverDialog.transform.localPosition.x,
                     GameConfigConstants.GameOverDialogPositionY,
-                    confirmationDialogPrefab.transform.localPosition.z);
+                    gameOverDialog.transform.localPosition.z);
         }
 
         string score = string.Format(CoreConstants.GameOverDialogScoresText, coinsRewarded);
@@ -82,7 +82,7 @@ public sealed class GameOverDialogBehaviour : MonoBehaviour
             highScoresShareText = null;
         }
 
-        return confirmationDialogPrefab;
+        return gameOverDialog;
     }
 
     public static void updateGlobalRank(int rank)
@@ -93,13 +93,13 @@ public sealed class GameOverDialogBehaviour : MonoBehaviour
 
     private static void displayTextAtPath(string textPath, string textToDisplay)
     {
-        GameObject scoreObject = GameObject.Find(textPath);
-        if (scoreObject != null)
+        GameObject textObject = GameObject.Find(textPath);
+        if (textObject != null)
         {
-            Text scoreText = scoreObject.GetComponent<Text>();
-            if (scoreText != null)
+            Text textComponent = textObject.GetComponent<Text>();
+            if (textComponent != null)
             {
-                scoreText.text = textToDisplay;
+                textComponent.text = textToDisplay;
             }
         }
     }

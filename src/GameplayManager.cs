@@ -75,7 +75,7 @@ public class GameplayManager : MonoBehaviour {
             string highScoresLeaderboardId = "YOUR_LEADERBOARD_ID";
             if (highScoreAchieved)
             {
-                Social.ReportScore((long)totalRewardPoints, highScoresLeaderboardId, success => {
+                Social.ReportScore(totalRewardPoints, highScoresLeaderboardId, success => {
                     if (success)
                     {
                         updateGlobalRank(highScoresLeaderboardId);

@@ -14,10 +14,10 @@ public class PlayerLevelUpdate : MonoBehaviour
 	{
 		if (snakeLevelText != null)
 		{
-			int snakeLevel = ModuleGameDataManager.getCurrentPlayerUpgradeLevel ();
-			if (snakeLevel > 0)
+			int playerLevel = ModuleGameDataManager.getCurrentPlayerUpgradeLevel ();
+			if (playerLevel > 0)
 			{
-				snakeLevelText.text = String.Format (CoreConstants.MainScreenPlayerLevelText, snakeLevel);
+				snakeLevelText.text = String.Format (CoreConstants.MainScreenPlayerLevelText, playerLevel);
 			}
 		}
 	}

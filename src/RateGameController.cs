@@ -14,7 +14,7 @@ public class RateGameController : MonoBehaviour
 	{
 		if (ModuleGameDataManager.shouldDisplayGameRateDialogWhenLoggedIn())
 		{
-			GameObject confirmDialog = Utils.showConfirmationDialog(CoreConstants.ConfirmRateGameDialogPrefab);
+			Utils.showConfirmationDialog(CoreConstants.ConfirmRateGameDialogPrefab);
 			// The fixed path only matches if the prefab sits directly under /Canvas with its
 			// default (Clone) name; otherwise the text is left as authored.
 			GameObject textGameObject = GameObject.Find("/Canvas/ConfirmRateGameDialogPrefab(Clone)/Frame/Text");

@@ -11,7 +11,7 @@ public class SettingsController : UserDataControlls {
         initSlider("PlanetTrailsLengthSlider", 0, GameConfigConstants.USER_DATA_PLANET_TRAILS_MAX_LENGTH + 1, UserDataUtils.getPlanetTrailLength(), GameConfigConstants.USER_DATA_PLANET_TRAILS_LENGTH_ID);
         initSingleToogle("CometTrailsToggle", UserDataUtils.cometLikeShortTrails(), GameConfigConstants.USER_DATA_COMET_LIKE_SHORT_TRAILS_ID);
 
-        initSlider("AsteroidsBeltSizeSlider", 10, 500, (float) UserDataUtils.getAsteroidsBeltSize(), GameConfigConstants.USER_DATA_ASTEROIDS_BELT_SIZE_ID);
+        initSlider("AsteroidsBeltSizeSlider", 10, 500, UserDataUtils.getAsteroidsBeltSize(), GameConfigConstants.USER_DATA_ASTEROIDS_BELT_SIZE_ID);
         initSlider("AsteroidsBeltDiffusionSlider", 0, 100, UserDataUtils.getAsteroidsBeltDiffusion(), GameConfigConstants.USER_DATA_ASTEROIDS_BELT_DIFFUSION_ID);
 
         initSingleToogle("ShowCollisionFlashesToggle", UserDataUtils.showCollisionFlashes(), GameConfigConstants.USER_DATA_SHOW_COLLISION_FLASHES_ID);

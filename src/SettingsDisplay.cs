@@ -10,6 +10,6 @@ public class SettingsDisplay: MonoBehaviour
 	public void showSettingsDialog()
 	{
 		string promptPath = CoreConstants.GAME_CONFIG_PREFABS_PATH + "SettingsDialogPrefab";
-		GameObject gameObject = Utils.showConfirmationDialog (promptPath, false);
+		Utils.showConfirmationDialog (promptPath, false);
 	}
 }

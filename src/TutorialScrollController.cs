@@ -97,8 +97,8 @@ public class TutorialScrollController : MonoBehaviour, IBeginDragHandler, IEndDr
 		if (isLerping)
 		{
 			//Slowly lerp to position
-			float distance = Mathf.Min(LERP_SPEED * Time.deltaTime, 1.0f);
-			scrollRect.content.anchoredPosition = Vector2.Lerp(scrollRect.content.anchoredPosition, lerpToPosition, distance);
+			float lerpFactor = Mathf.Min(LERP_SPEED * Time.deltaTime, 1.0f);
+			scrollRect.content.anchoredPosition = Vector2.Lerp(scrollRect.content.anchoredPosition, lerpToPosition, lerpFactor);
 			//Close enough? Stop lerping!
 			if (Vector2.SqrMagnitude(scrollRect.content.anchoredPosition - lerpToPosition) < MIN_LERP_DISTANCE)
 			{
@@ -157,8 +157,8 @@ public class TutorialScrollController : MonoBehaviour, IBeginDragHandler, IEndDr
 			page.SetActive(true);
 		}
 
-		Vector3 pos1 = getPagePosition(currentPageNumber);
-		content.localPosition = new Vector3(-pos1.x, -pos1.y, pos1.z);
+		Vector3 currentPagePosition = getPagePosition(currentPageNumber);
+		content.localPosition = new Vector3(-currentPagePosition.x, -currentPagePosition.y, currentPagePosition.z);
 	}
 
 	private void updatePageNumberText()
