@@ -8,14 +8,14 @@ public class AutoPopulateOnOpenShop : MonoBehaviour
 	void Start ()
 	{
 		if (CoreConstants.SCENE_SHOP_ENERGY_TAB.Equals (Navigation.LOADED_SCENE_DATA)) {
-			PopulateEnergyShop Populate = this.gameObject.GetComponent<PopulateEnergyShop> ();
-			Populate.populateScrollItems(this.gameObject);
+			PopulateEnergyShop populateEnergyShop = this.gameObject.GetComponent<PopulateEnergyShop> ();
+			populateEnergyShop.populateScrollItems(this.gameObject);
 		} else if (CoreConstants.SCENE_SHOP_SKINS_TAB.Equals (Navigation.LOADED_SCENE_DATA)) {
-			PopulateSkinsShop Populate = this.gameObject.GetComponent<PopulateSkinsShop> ();
-			Populate.populateScrollItems(this.gameObject);
+			PopulateSkinsShop populateSkinsShop = this.gameObject.GetComponent<PopulateSkinsShop> ();
+			populateSkinsShop.populateScrollItems(this.gameObject);
 		} else {
-			PopulateCoinsShop Populate = this.gameObject.GetComponent<PopulateCoinsShop> ();
-			Populate.populateScrollItems(this.gameObject);
+			PopulateCoinsShop populateCoinsShop = this.gameObject.GetComponent<PopulateCoinsShop> ();
+			populateCoinsShop.populateScrollItems(this.gameObject);
 		}
 	}
 

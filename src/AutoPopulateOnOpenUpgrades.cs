@@ -8,14 +8,14 @@ public class AutoPopulateOnOpenUpgrades : MonoBehaviour
 	void Start ()
 	{
 		if (CoreConstants.SCENE_UPGRADES_UPGRADES_ONLINE_TAB.Equals (Navigation.LOADED_SCENE_DATA)) {
-			PopulateUpgradesOnline Populate = this.gameObject.GetComponent<PopulateUpgradesOnline> ();
-			Populate.populateScrollItems(this.gameObject);
+			PopulateUpgradesOnline populateUpgradesOnline = this.gameObject.GetComponent<PopulateUpgradesOnline> ();
+			populateUpgradesOnline.populateScrollItems(this.gameObject);
 		} else if (CoreConstants.SCENE_UPGRADES_UPGRADES_TAB.Equals (Navigation.LOADED_SCENE_DATA)) {
-			PopulateUpgrades Populate = this.gameObject.GetComponent<PopulateUpgrades> ();
-			Populate.populateScrollItems(this.gameObject);
+			PopulateUpgrades populateUpgrades = this.gameObject.GetComponent<PopulateUpgrades> ();
+			populateUpgrades.populateScrollItems(this.gameObject);
 		} else {
-			PopulateAchievements Populate = this.gameObject.GetComponent<PopulateAchievements> ();
-			Populate.populateScrollItems(this.gameObject);
+			PopulateAchievements populateAchievements = this.gameObject.GetComponent<PopulateAchievements> ();
+			populateAchievements.populateScrollItems(this.gameObject);
 		}
 	}
 

@@ -193,8 +193,7 @@ public class ModuleItemsCatalog : ModuleInterface
 
     public static List<CatalogItem> getCatalog(string catalogId)
     {
-        List<CatalogItem> catalog = allItems.FindAll((CatalogItem item) => { return catalogId.Equals(item.CatalogId); });
-        return catalog;
+        return allItems.FindAll((CatalogItem item) => { return catalogId.Equals(item.CatalogId); });
     }
 
     public static List<CatalogItem> getAllItemsOfClass(string itemClassId)

@@ -75,7 +75,7 @@ public class PopulateUpgrades: AbstractScrollableContent
         string[] saveFilesWithPath = Directory.GetFiles(Application.persistentDataPath);
         foreach (string saveFileWithPath in saveFilesWithPath)
         {
-            if(saveFileWithPath != null && saveFileWithPath.EndsWith(".ssi"))
+            if(saveFileWithPath != null && saveFileWithPath.EndsWith(Utils.SAVE_FILE_EXTENSION))
             {
                 string fileNameWithoutPathEndExtension = Path.GetFileNameWithoutExtension(saveFileWithPath);
                 result.Add(fileNameWithoutPathEndExtension);
@@ -131,18 +131,18 @@ public class PopulateUpgrades: AbstractScrollableContent
 
     private void populateLikesAndViewsText(string itemCategoryId)
     {
-        Text itemLevelText = Utils.findText(upgradeItemsHierarchyPath + itemCategoryId + viewsAndLikesTextPath);
+        Text viewsAndLikesText = Utils.findText(upgradeItemsHierarchyPath + itemCategoryId + viewsAndLikesTextPath);
 
-        if (itemLevelText != null)
+        if (viewsAndLikesText != null)
         {
             string systemIdentifier = getSystemIdentifier(itemCategoryId);
             if (OnlineSaveManager.isSystemSavedOnline(systemIdentifier))
             {
-                itemLevelText.text = string.Format(CoreConstants.LoadScreenOnlineViewsAndLikesText, OnlineSaveManager.getSystemViewsAndLikes(systemIdentifier));
+                viewsAndLikesText.text = string.Format(CoreConstants.LoadScreenOnlineViewsAndLikesText, OnlineSaveManager.getSystemViewsAndLikes(systemIdentifier));
             }
             else
             {
-                itemLevelText.text = CoreConstants.LoadScreenOfflineSystemText;
+                viewsAndLikesText.text = CoreConstants.LoadScreenOfflineSystemText;
             }
         }
     }
@@ -157,8 +157,8 @@ public class PopulateUpgrades: AbstractScrollableContent
         Image screenshotImage = Utils.findImage(upgradeItemsHierarchyPath + itemCategoryId + screenshotImagePath);
         if (screenshotImage != null)
         {
-            string pathToScreenshotPath = Utils.getFullStorageFileName(itemCategoryId, ".png");
-            Sprite screenshotSprite = Utils.getSpriteFromFile(pathToScreenshotPath);
+            string pathToScreenshot = Utils.getFullStorageFileName(itemCategoryId, Utils.SCREENSHOT_FILE_EXTENSION);
+            Sprite screenshotSprite = Utils.getSpriteFromFile(pathToScreenshot);
             if (screenshotSprite != null)
             {
                 screenshotImage.sprite = screenshotSprite;
@@ -258,7 +258,7 @@ public class PopulateUpgrades: AbstractScrollableContent
 
     protected void shareScreenshot(string itemCategoryId)
     {
-        string pathToScreenshot = Utils.getFullStorageFileName(itemCategoryId, ".png");
+        string pathToScreenshot = Utils.getFullStorageFileName(itemCategoryId, Utils.SCREENSHOT_FILE_EXTENSION);
         Utils.shareContent(GameConfigConstants.ShareScreenshotMessageText, pathToScreenshot, this, ModuleGameDataManager.PLAYER_STAT_SHARED_IN_SOCIAL_MEDIA);
     }
 
@@ -294,7 +294,7 @@ public class PopulateUpgrades: AbstractScrollableContent
             }
             try
             {
-                File.Delete(Utils.getFullStorageFileName(saveGameNameToDelete, ".ssi"));
+                File.Delete(Utils.getFullStorageFileName(saveGameNameToDelete, Utils.SAVE_FILE_EXTENSION));
             } catch(System.Exception e)
             {
                 Utils.logError(e);
@@ -302,7 +302,7 @@ public class PopulateUpgrades: AbstractScrollableContent
 
             try
             {
-                File.Delete(Utils.getFullStorageFileName(saveGameNameToDelete, ".png"));
+                File.Delete(Utils.getFullStorageFileName(saveGameNameToDelete, Utils.SCREENSHOT_FILE_EXTENSION));
             } catch (System.Exception e)
             {
                 Utils.logError(e);

@@ -134,12 +134,12 @@ public class PopulateUpgradesOnline : PopulateUpgrades
             bool ownedOnlineSystem = OnlineSaveManager.isOwnOnlineSystem(systemIdentifier);
             if (ownedOnlineSystem)
             {
-                string sentenceLabel = getSystemName(itemCategoryId);
+                string systemName = getSystemName(itemCategoryId);
                 shareButton.onClick.RemoveAllListeners();
                 shareButton.onClick.AddListener(
                     delegate
                     {
-                        shareScreenshot(sentenceLabel);
+                        shareScreenshot(systemName);
                     });
             }
             else
@@ -337,10 +337,10 @@ public class PopulateUpgradesOnline : PopulateUpgrades
 
     private string getSystemName(string systemId)
     {
-        int lastDelimeterIndex = systemId.IndexOf(OnlineSaveManager.ONLINE_FILE_SEPARATOR);
-        if (lastDelimeterIndex > 0)
+        int separatorIndex = systemId.IndexOf(OnlineSaveManager.ONLINE_FILE_SEPARATOR);
+        if (separatorIndex > 0)
         {
-            return systemId.Substring(lastDelimeterIndex + OnlineSaveManager.ONLINE_FILE_SEPARATOR.Length);
+            return systemId.Substring(separatorIndex + OnlineSaveManager.ONLINE_FILE_SEPARATOR.Length);
         }
         return systemId;
     }

@@ -33,14 +33,14 @@ public class ResourceDisplayPanelScript: MonoBehaviour
 			ModuleGameDataManager.PLAYER_STAT_VIRTUAL_GEMS));
 	}
 
-	private void populateResourceAmountText(string textGameObject, int amount)
+	private void populateResourceAmountText(string textObjectName, int amount)
 	{
 		// Searched across the whole scene, not just under this panel; a missing object or Text
 		// leaves nothing written.
-		GameObject coinsText = GameObject.Find(textGameObject);
-		if (coinsText != null)
+		GameObject textObject = GameObject.Find(textObjectName);
+		if (textObject != null)
 		{
-			Text text = coinsText.GetComponent<Text>();
+			Text text = textObject.GetComponent<Text>();
 			if (text != null)
 			{
 				text.text = amount.ToString();
